@@ -1,4 +1,5 @@
 using Microsoft.SqlServer.Dts.Runtime;
+using System;
 using System.Xml;
 
 namespace MELMETIX.SSIS.CustomTasks.Enumeration
@@ -39,7 +40,7 @@ namespace MELMETIX.SSIS.CustomTasks.Enumeration
 			 * 	Task must have Connection Manager selected.
 			 */
 
-			if (EnumData.ConnectionManagerId == null)
+			if (String.IsNullOrEmpty(EnumData.ConnectionManagerId))
 			{
 				// Only a missing id is checked here; an id that matches no connection manager
 				// still passes and fails later in Execute.
@@ -75,9 +76,10 @@ namespace MELMETIX.SSIS.CustomTasks.Enumeration
 				// The connection lookup in EnumerationData walks this collection, so it must be
 				// set before EnumData.Execute is called.
 				EnumData.Connections = connections;
-				// The Boolean result of EnumData.Execute is ignored, so a failed drop, create or
-				// insert still reports the base result.
-				EnumData.Execute(componentEvents);
+				if (!EnumData.Execute(componentEvents))
+				{
+					enumResult = DTSExecResult.Failure;
+				}
 			}
 
 			return enumResult;

@@ -1,0 +1,159 @@
+// Stand-in for the SSIS runtime API (Microsoft.SqlServer.Dts.Runtime): the members the parts call,
+// as a plain working object model that the host stand-in (stubs/DtsHost) drives.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Linq;
+using System.Xml;
+
+namespace Microsoft.SqlServer.Dts.Runtime
+{
+	public enum DTSExecResult { Success, Failure, Completion, Canceled }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class DtsTaskAttribute : Attribute
+	{
+		public string DisplayName { get; set; }
+		public string Description { get; set; }
+		public string UITypeName { get; set; }
+		public string IconResource { get; set; }
+		public string TaskType { get; set; }
+	}
+
+	public abstract class Task
+	{
+		public virtual DTSExecResult Validate(Connections connections, VariableDispenser variableDispenser, IDTSComponentEvents componentEvents, IDTSLogging log)
+		{
+			return DTSExecResult.Success;
+		}
+
+		public virtual DTSExecResult Execute(Connections connections, VariableDispenser variableDispenser, IDTSComponentEvents componentEvents, IDTSLogging log, object transaction)
+		{
+			return DTSExecResult.Success;
+		}
+	}
+
+	public interface IDTSComponentPersist
+	{
+		void LoadFromXML(XmlElement node, IDTSInfoEvents infoEvents);
+		void SaveToXML(XmlDocument doc, IDTSInfoEvents infoEvents);
+	}
+
+	public interface IDTSInfoEvents
+	{
+		bool FireError(int errorCode, string subComponent, string description, string helpFile, int helpContext);
+		void FireWarning(int warningCode, string subComponent, string description, string helpFile, int helpContext);
+		void FireInformation(int informationCode, string subComponent, string description, string helpFile, int helpContext, ref bool fireAgain);
+	}
+
+	public interface IDTSComponentEvents : IDTSInfoEvents
+	{
+		void FireProgress(string progressDescription, int percentComplete, int progressCountLow, int progressCountHigh, string subComponent, ref bool fireAgain);
+	}
+
+	public interface IDTSLogging
+	{
+		bool Enabled { get; }
+	}
+
+	public class TaskHost
+	{
+		public TaskHost(object innerObject) { InnerObject = innerObject; }
+		public object InnerObject { get; private set; }
+		public string Name { get; set; }
+		public string Description { get; set; }
+	}
+
+	public class ConnectionManager
+	{
+		public string ID { get; set; }
+		public string Name { get; set; }
+		public string CreationName { get; set; }
+		public string ConnectionString { get; set; }
+		public string Description { get; set; }
+
+		/// <summary>For "ADO.NET:type" creates that DbConnection with the connection string and opens it.</summary>
+		public object AcquireConnection(object txn)
+		{
+			if (CreationName != null && CreationName.StartsWith("ADO.NET:"))
+			{
+				DbConnection con = (DbConnection)Activator.CreateInstance(FindType(CreationName.Substring(8)));
+				con.ConnectionString = ConnectionString;
+				con.Open();
+				return con;
+			}
+			throw new InvalidOperationException("Connection manager " + Name + " of type " + CreationName + " cannot be acquired");
+		}
+
+		public void ReleaseConnection(object connection)
+		{
+			(connection as IDisposable)?.Dispose();
+		}
+
+		internal static Type FindType(string name)
+		{
+			Type t = Type.GetType(name);
+			if (t != null)
+				return t;
+			string typeName = name.Split(',')[0].Trim();
+			foreach (System.Reflection.Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+				if ((t = asm.GetType(typeName)) != null)
+					return t;
+			throw new TypeLoadException("Type " + name + " not found");
+		}
+	}
+
+	public class Connections : IEnumerable
+	{
+		readonly List<ConnectionManager> list = new List<ConnectionManager>();
+
+		public void Add(ConnectionManager cm) { list.Add(cm); }
+		public int Count { get { return list.Count; } }
+
+		/// <summary>By position, name or ID.</summary>
+		public ConnectionManager this[object index]
+		{
+			get
+			{
+				if (index is int)
+					return list[(int)index];
+				string key = Convert.ToString(index);
+				ConnectionManager cm = list.FirstOrDefault(c => c.Name == key || string.Equals(c.ID, key, StringComparison.OrdinalIgnoreCase));
+				if (cm == null)
+					throw new ArgumentException("Connection " + key + " not found");
+				return cm;
+			}
+		}
+
+		public bool Contains(object index)
+		{
+			string key = Convert.ToString(index);
+			return list.Any(c => c.Name == key || string.Equals(c.ID, key, StringComparison.OrdinalIgnoreCase));
+		}
+
+		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
+	}
+
+	public class VariableDispenser
+	{
+	}
+}
+
+namespace Microsoft.SqlServer.Dts.Runtime.Design
+{
+	using System.Windows.Forms;
+
+	public interface IDtsTaskUI
+	{
+		void Initialize(TaskHost taskHost, IServiceProvider serviceProvider);
+		ContainerControl GetView();
+		void New(IWin32Window parentWindow);
+		void Delete(IWin32Window parentWindow);
+	}
+
+	public interface IDtsConnectionService
+	{
+		Connections GetConnections();
+	}
+}

@@ -1,0 +1,102 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using DtsHost;
+using MELMETIX.SSIS.CustomTasks.Enumeration;
+using Microsoft.SqlServer.Dts.Runtime;
+using Xunit;
+
+namespace MELMETIX.Tests
+{
+	public class EnumerationTests
+	{
+		static Package Sample()
+		{
+			string file = Path.GetTempFileName();
+			File.Copy(Samples.Path("enumeration.xml"), file, true);
+			return new Package(file);
+		}
+
+		static EnumerationForm Open(Package package, out TaskHost host)
+		{
+			host = new TaskHost(package.CreateTask(package.Find("Enumeration")));
+			EnumerationUI ui = new EnumerationUI();
+			ui.Initialize(host, new ServiceProvider(package));
+			EnumerationForm form = (EnumerationForm)ui.GetView();
+			form.Show();
+			return form;
+		}
+
+		[Fact]
+		public void EditorAddsAnEnumerationAndOkWritesItToThePackage()
+		{
+			Package package = Sample();
+			TaskHost host;
+			using (EnumerationForm form = Open(package, out host))
+			{
+				Assert.Equal("Warehouse", Ui.Get<ComboBox>(form, "cbxConnectionManagers").Text);
+				Ui.Click(form, "mnuEnumerationsAdd_Click");
+				Ui.Get<TextBox>(form, "EnumName").Text = "Priority";
+				Ui.Get<TextBox>(form, "EnumTable").Text = "EnumPriority";
+				Ui.Get<RadioButton>(form, "rdoTypeNumeric").Checked = true;
+				Ui.Get<DataGridView>(form, "grdValues").Rows.Add("1", "High");
+				Assert.Empty(Ui.Click(form, "btnOk_Click"));
+				Assert.Equal(DialogResult.OK, form.DialogResult);
+			}
+			package.SaveTask(package.Find("Enumeration"), (Task)host.InnerObject);
+			Enumeration added = ((EnumerationTask)package.CreateTask(package.Find("Enumeration"))).EnumData.Enumerations.Last();
+			Assert.Equal(new[] { "Priority", "EnumPriority", "1", "High" }, new[] { added.Name, added.Table, added.Values[0].ID, added.Values[0].Text });
+			Assert.Equal(EnumerationType.Number, added.EnumType);
+		}
+
+		[Fact]
+		public void EditorChecksKeepTheDialogOpenAndLeaveTheTaskUnchanged()
+		{
+			Package package = Sample();
+			TaskHost host;
+			using (EnumerationForm form = Open(package, out host))
+			{
+				ListView list = Ui.Get<ListView>(form, "lstEnumerations");
+				list.Items[0].Selected = true;
+				Ui.Get<TextBox>(form, "EnumTable").Text = "";
+				Assert.Contains("Table name cannot be empty", Ui.Click(form, "btnOk_Click").Single());
+				Ui.Get<TextBox>(form, "EnumTable").Text = "Other";
+				Ui.Get<DataGridView>(form, "grdValues").Rows.Add("x", "Lost");
+				Assert.Contains("ID must be a number", Ui.Click(form, "btnOk_Click").Single());
+				Assert.NotEqual(DialogResult.OK, form.DialogResult);
+			}
+			EnumerationData data = ((EnumerationTask)host.InnerObject).EnumData;
+			Assert.Equal(3, data.Enumerations[0].Values.Count);
+			Assert.Equal("EnumOrderStatus", data.Enumerations[0].Table);
+		}
+
+		[Fact]
+		public void SaveAndLoadRoundTripEveryEnumerationTypeAndValue()
+		{
+			EnumerationTask task = new EnumerationTask();
+			task.EnumData.ConnectionManagerId = "{C}";
+			task.EnumData.Enumerations.Add(new Enumeration { Name = "A", Table = "TA", EnumType = EnumerationType.Number });
+			task.EnumData.Enumerations[0].Values.Add(new EnumerationValue { ID = "7", Text = "Seven" });
+			task.EnumData.Enumerations.Add(new Enumeration { Name = "B", Table = "TB", EnumType = EnumerationType.Text });
+			XmlDocument doc = new XmlDocument();
+			task.SaveToXML(doc, null);
+			EnumerationTask loaded = new EnumerationTask();
+			loaded.LoadFromXML(doc.DocumentElement, null);
+			Assert.Equal("{C}", loaded.EnumData.ConnectionManagerId);
+			Assert.Equal(new[] { "A:TA:Number:7=Seven", "B:TB:Text:" }, loaded.EnumData.Enumerations.Select(e => e.Name + ":" + e.Table + ":" + e.EnumType + ":" + string.Join(",", e.Values.Select(v => v.ID + "=" + v.Text))));
+		}
+
+		[Fact]
+		public void RunWithNoConnectionSelectedFailsValidation()
+		{
+			Package package = Sample();
+			XmlElement task = package.Find("Enumeration");
+			((XmlElement)task.SelectSingleNode("enumerationtask/connection")).SetAttribute("id", "");
+			StringWriter output = new StringWriter();
+			package.Events.Out = output;
+			Assert.False(package.Run());
+			Assert.Contains("A Connection Manager must be selected", output.ToString());
+		}
+	}
+}

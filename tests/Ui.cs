@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace MELMETIX.Tests
+{
+	/// <summary>Drives editors as a user would: calls their handlers and answers their message boxes.</summary>
+	public static class Ui
+	{
+		/// <summary>Calls a form's private handler; returns the texts of the message boxes it showed (each answered with its default button).</summary>
+		public static List<string> Click(object form, string handler)
+		{
+			List<string> shown = new List<string>();
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+					if (f.GetType().Name.Contains("MessageBox"))
+					{
+						shown.Add(string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text).Where(t => t != "")) + " " + f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f));
+						f.DialogResult = DialogResult.OK;
+						f.Close();
+					}
+			};
+			timer.Start();
+			try
+			{
+				form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(form, new object[] { form, EventArgs.Empty });
+			}
+			finally
+			{
+				timer.Stop();
+			}
+			return shown;
+		}
+
+		public static T Get<T>(object form, string field)
+		{
+			return (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(form);
+		}
+	}
+}
