@@ -13,9 +13,8 @@ namespace MELMETIX.Tests
 	{
 		static Package Sample()
 		{
-			string file = Path.GetTempFileName();
-			File.Copy(Samples.Path("enumeration.xml"), file, true);
-			return new Package(file);
+			SqlServerStandIn sqlServer;
+			return Samples.Load("enumeration.xml", new StringWriter(), out sqlServer);
 		}
 
 		static EnumerationForm Open(Package package, out TaskHost host)
@@ -88,15 +87,45 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void RunCreatesAndFillsEachTableAndDropsItOnTheSecondRun()
+		{
+			StringWriter output = new StringWriter();
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("enumeration.xml", output, out sqlServer);
+			Assert.True(package.Run());
+			string log = output.ToString();
+			Assert.Contains("create table \"EnumOrderStatus\" (\r\n\"ID\" \"int\" NULL,\r\n\"Text\" \"nvarchar\" (100) NULL)", log);
+			Assert.Contains("create table \"EnumRegion\" (\r\n\"ID\" \"nvarchar\" (100) NULL", log);
+			Assert.Contains("create index \"IdxID\" on \"EnumRegion\"(\"ID\")", log);
+			Assert.Contains("@pText = Shipped\nSQL Server:   @pID = 2", log.Replace("\r\n", "\n"));
+			Assert.DoesNotContain("drop table", log);
+			Assert.Equal(new[] { "EnumOrderStatus", "EnumRegion" }, sqlServer.Tables.OrderBy(t => t));
+			Assert.True(package.Run());
+			Assert.Contains("drop table \"EnumRegion\"", output.ToString());
+		}
+
+		[Fact]
+		public void RunFailsWhenNothingListensOnTheConnectionsPort()
+		{
+			StringWriter output = new StringWriter();
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("enumeration.xml", output, out sqlServer);
+			sqlServer.Stop();
+			Assert.False(package.Run());
+			Assert.Contains("Proper connection type (SqlConnection) was not detected: ", output.ToString());
+		}
+
+		[Fact]
 		public void RunWithNoConnectionSelectedFailsValidation()
 		{
-			Package package = Sample();
+			StringWriter output = new StringWriter();
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("enumeration.xml", output, out sqlServer);
 			XmlElement task = package.Find("Enumeration");
 			((XmlElement)task.SelectSingleNode("enumerationtask/connection")).SetAttribute("id", "");
-			StringWriter output = new StringWriter();
-			package.Events.Out = output;
 			Assert.False(package.Run());
 			Assert.Contains("A Connection Manager must be selected", output.ToString());
+			Assert.DoesNotContain("SQL Server:", output.ToString());
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using DtsHost;
 
 namespace MELMETIX.Tests
 {
@@ -11,6 +12,31 @@ namespace MELMETIX.Tests
 			while (!Directory.Exists(System.IO.Path.Combine(dir, "samples")))
 				dir = System.IO.Path.GetDirectoryName(dir);
 			return System.IO.Path.Combine(dir, "samples", name);
+		}
+
+		/// <summary>A copy of a sample package beside it, with its events and a fresh SQL Server stand-in written to output.</summary>
+		public static Package Load(string name, StringWriter output, out SqlServerStandIn sqlServer)
+		{
+			string file = Path(System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetRandomFileName()) + ".test.xml");
+			File.Copy(Path(name), file, true);
+			Package package = new Package(file);
+			File.Delete(file);
+			sqlServer = new SqlServerStandIn(Servers.Setting(package, "SqlServerSchemaFile"), null) { Out = output };
+			sqlServer.Start(0);
+			package.Doc.LoadXml(package.Doc.OuterXml.Replace("127.0.0.1,14330", "127.0.0.1," + sqlServer.Port));
+			package = Reload(package);
+			package.Events.Out = output;
+			return package;
+		}
+
+		static Package Reload(Package package)
+		{
+			string file = Path(System.IO.Path.GetRandomFileName() + ".test.xml");
+			package.Doc.Save(file);
+			Package reloaded = new Package(file);
+			File.Delete(file);
+			reloaded.FileName = System.IO.Path.GetTempFileName();
+			return reloaded;
 		}
 	}
 }

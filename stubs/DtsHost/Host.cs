@@ -181,8 +181,8 @@ namespace DtsHost
 		{
 			if (args.Length == 3 && args[0] == "edit" || args.Length == 2 && args[0] == "run")
 			{
-				Servers.Start();
 				Package package = new Package(args[1]);
+				Servers.Start(package);
 				if (args[0] == "edit")
 				{
 					Application.EnableVisualStyles();
