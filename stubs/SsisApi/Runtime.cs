@@ -157,3 +157,11 @@ namespace Microsoft.SqlServer.Dts.Runtime.Design
 		Connections GetConnections();
 	}
 }
+
+namespace Microsoft.SqlServer.Dts.Design
+{
+	public interface IDtsClipboardService
+	{
+		bool IsPasteActive { get; }
+	}
+}

@@ -4,7 +4,7 @@ using System.Xml;
 
 namespace MELMETIX.Corelib
 {
-	class XmlEx
+	static class XmlEx
 	{
 		/// <summary>
 		/// Writes XmlDocument to file with formatting/indentation
@@ -25,7 +25,7 @@ namespace MELMETIX.Corelib
 		/// <summary>
 		/// Add tag to the node AppendChild/CreateElement shortcut
 		/// </summary>
-		public static XmlNode AddTag(XmlNode Node, string Tag)
+		public static XmlNode AddTag(this XmlNode Node, string Tag)
 		{
 			// A document has no OwnerDocument, so it must create the element itself.
 			if (Node is XmlDocument)
@@ -37,7 +37,7 @@ namespace MELMETIX.Corelib
 		/// <summary>
 		/// Adds attribute to the node shorthand for CreateAttribute/Append
 		/// </summary>
-		public static XmlAttribute AddAttribute(XmlNode Node, string Name, string Value)
+		public static XmlAttribute AddAttribute(this XmlNode Node, string Name, string Value)
 		{
 			XmlAttribute Attr = Node.OwnerDocument.CreateAttribute(Name);
 
@@ -50,7 +50,7 @@ namespace MELMETIX.Corelib
 		/// <summary>
 		/// Shorthand function for XmlNode.AppendChild/CreateTextNode
 		/// </summary>
-		public static XmlNode AddText(XmlNode Node, string Text)
+		public static XmlNode AddText(this XmlNode Node, string Text)
 		{
 			return Node.AppendChild(Node.OwnerDocument.CreateTextNode(Text));
 		}
@@ -58,7 +58,7 @@ namespace MELMETIX.Corelib
 		/// <summary>
 		/// Retrieves and returns value of the node using XPath
 		/// </summary>
-		public static string Value(XmlNode Node, string XPath)
+		public static string Value(this XmlNode Node, string XPath)
 		{
 			return Value(Node, XPath, true);
 		}
@@ -66,7 +66,7 @@ namespace MELMETIX.Corelib
 		/// <summary>
 		/// Retrieves and returns value of the node using XPath
 		/// </summary>
-		public static string Value(XmlNode Node, string XPath, bool ExceptionIfNotExists)
+		public static string Value(this XmlNode Node, string XPath, bool ExceptionIfNotExists)
 		{
 			string Retval = "";
 
@@ -84,7 +84,7 @@ namespace MELMETIX.Corelib
 		/// <summary>
 		/// Returns either value of the node or Default value if node doesn't exist
 		/// </summary>
-		public static string Value(XmlNode Node, string XPath, string Default) 
+		public static string Value(this XmlNode Node, string XPath, string Default) 
 		{
 			string Retval = "";
 

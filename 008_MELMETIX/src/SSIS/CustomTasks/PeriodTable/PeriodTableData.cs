@@ -211,12 +211,8 @@ namespace MELMETIX.SSIS.CustomTasks.PeriodTable
                 {
                     oc = ocOrg.Copy();
                     data.OutputColumns.Add(oc);
-
-                    if (ocOrg == DateColumn)
-                    {
-                        data.DateColumn = oc;
-                    }
                 }
+                data.DateColumn = DateColumn.Copy();
             }
 
             return data;
@@ -401,6 +397,7 @@ namespace MELMETIX.SSIS.CustomTasks.PeriodTable
                         foreach (DateTime Date in Dates)
                         {
                             WriteXmlRow(writer, Date);
+                            Inserted++;
                         }
 
                         // Span dates?
@@ -452,7 +449,6 @@ namespace MELMETIX.SSIS.CustomTasks.PeriodTable
                             SpanEndDate = new DateTime(SpanEndDate.Year, SpanEndDate.Month, SpanEndDate.Day);
 
                             // Insert missing values
-                            Inserted = Dates.Count;
                             // Days already read from the inputs are skipped. The comparison is
                             // exact, so only input values at midnight match a generated day.
                             for (DateTime Date = SpanStartDate; Date <= SpanEndDate; Date = Date.AddDays(1))
@@ -469,6 +465,7 @@ namespace MELMETIX.SSIS.CustomTasks.PeriodTable
                                 if (FoundDate == false)
                                 {
                                     WriteXmlRow(writer, Date);
+                                    Inserted++;
                                 }
                             }
                         }
@@ -724,14 +721,13 @@ namespace MELMETIX.SSIS.CustomTasks.PeriodTable
                 RegExCache.Add(Keyword, rex);
             }
 
-            int dayOffset = 0;
-            int monthOffset = 0;
-            int yearOffset = 0;
-
             // Matches come from the string as it was before this loop. Each pass replaces only the
             // first remaining occurrence, so the replacements line up with the matches in order.
             for (Match match = rex.Match(NewFormat); match.Success; match = match.NextMatch())
             {
+                int dayOffset = 0;
+                int monthOffset = 0;
+                int yearOffset = 0;
                 string OffsetString;
                 if (match.Groups[2].Value != "")
                 {
