@@ -9,7 +9,7 @@ namespace MELMETIX.Tests
 	/// <summary>Drives editors as a user would: calls their handlers and answers their message boxes.</summary>
 	public static class Ui
 	{
-		/// <summary>Calls a form's private handler; returns the texts of the message boxes it showed (each answered with its default button).</summary>
+		/// <summary>Presses a form's button, or calls its private handler; returns the texts of the message boxes it showed (each answered with its default button).</summary>
 		public static List<string> Click(object form, string handler)
 		{
 			List<string> shown = new List<string>();
@@ -27,7 +27,11 @@ namespace MELMETIX.Tests
 			timer.Start();
 			try
 			{
-				form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(form, new object[] { form, EventArgs.Empty });
+				FieldInfo field = form.GetType().GetField(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+				if (field != null)
+					((Button)field.GetValue(form)).PerformClick();
+				else
+					form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(form, new object[] { form, EventArgs.Empty });
 			}
 			finally
 			{

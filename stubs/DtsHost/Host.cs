@@ -142,15 +142,24 @@ namespace DtsHost
 		{
 			string name = el.GetAttribute("name");
 			Events.Out.WriteLine("Task " + name);
-			Task task = CreateTask(el);
-			VariableDispenser dispenser = new VariableDispenser();
-			DTSExecResult result = task.Validate(Connections, dispenser, Events, Events);
-			Events.Out.WriteLine("Validate " + name + ": " + result);
-			if (result != DTSExecResult.Success)
+			try
+			{
+				Task task = CreateTask(el);
+				VariableDispenser dispenser = new VariableDispenser();
+				DTSExecResult result = task.Validate(Connections, dispenser, Events, Events);
+				Events.Out.WriteLine("Validate " + name + ": " + result);
+				if (result != DTSExecResult.Success)
+					return false;
+				result = task.Execute(Connections, dispenser, Events, Events, null);
+				Events.Out.WriteLine("Execute " + name + ": " + result);
+				return result == DTSExecResult.Success;
+			}
+			catch (Exception ex)
+			{
+				// The runtime reports an exception thrown by a task as that task's failure.
+				Events.FireError(0, name, ex.ToString(), "", 0);
 				return false;
-			result = task.Execute(Connections, dispenser, Events, Events, null);
-			Events.Out.WriteLine("Execute " + name + ": " + result);
-			return result == DTSExecResult.Success;
+			}
 		}
 
 		/// <summary>Runs every task and data flow in document order; true when all succeeded.</summary>

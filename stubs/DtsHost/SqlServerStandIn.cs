@@ -373,7 +373,7 @@ namespace DtsHost
 					rows = tables.Keys.Where(t => !views && (table == "" || string.Equals(t, table, StringComparison.OrdinalIgnoreCase))).OrderBy(t => t)
 						.Select(t => new object[] { database, "dbo", t, "BASE TABLE" }).ToList();
 				}
-				else if (lower.Contains("information_schema.columns") || lower.Contains("sys.all_columns"))
+				else if (lower.Contains("information_schema.columns") || lower.Contains("sp_columns_managed"))
 				{
 					string table = Convert.ToString(arg("@Table") ?? arg("@Name")), column = Convert.ToString(arg("@Column"));
 					names = new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "COLUMN_NAME", "ORDINAL_POSITION", "IS_NULLABLE", "DATA_TYPE", "CHARACTER_MAXIMUM_LENGTH" };

@@ -15,7 +15,7 @@ namespace MELMETIX.Corelib
     /// <summary>
     /// Class containing extension methods for working with XML
     /// </summary>
-    internal class XmlEx
+    internal static class XmlEx
     {
         /// <summary>
         /// Save XML document in UTF-16 encoding
@@ -43,7 +43,7 @@ namespace MELMETIX.Corelib
         /// <param name="Node">Parent node</param>
         /// <param name="Tag">Node name</param>
         /// <returns></returns>
-        public static XmlNode AddTag(XmlNode Node, string Tag)
+        public static XmlNode AddTag(this XmlNode Node, string Tag)
         {
             // An XmlDocument has no OwnerDocument (it is null), so the document itself has to
             // create the element when the parent is the root.
@@ -60,7 +60,7 @@ namespace MELMETIX.Corelib
         /// <param name="Name"></param>
         /// <param name="Value"></param>
         /// <returns></returns>
-        public static XmlAttribute AddAttribute(XmlNode Node, string Name, string Value)
+        public static XmlAttribute AddAttribute(this XmlNode Node, string Name, string Value)
         {
             // The node must belong to a document and be an element; Attributes is null for
             // non-element nodes, so Append would throw there.
@@ -78,7 +78,7 @@ namespace MELMETIX.Corelib
         /// <param name="Node"></param>
         /// <param name="Text"></param>
         /// <returns></returns>
-        public static XmlNode AddText(XmlNode Node, string Text)
+        public static XmlNode AddText(this XmlNode Node, string Text)
         {
             return Node.AppendChild(Node.OwnerDocument.CreateTextNode(Text));
         }
@@ -89,7 +89,7 @@ namespace MELMETIX.Corelib
         /// <param name="Node"></param>
         /// <param name="XPath"></param>
         /// <returns></returns>
-        public static string Value(XmlNode Node, string XPath)
+        public static string Value(this XmlNode Node, string XPath)
         {
             return Value(Node, XPath, true);
         }
@@ -101,7 +101,7 @@ namespace MELMETIX.Corelib
         /// <param name="XPath"></param>
         /// <param name="ExceptionIfNotExists"></param>
         /// <returns></returns>
-        public static string Value(XmlNode Node, string XPath, bool ExceptionIfNotExists)
+        public static string Value(this XmlNode Node, string XPath, bool ExceptionIfNotExists)
         {
             // Empty string is also the result when the node exists but its Value is null, for
             // example when the XPath selects an element, not an attribute or text.
@@ -124,7 +124,7 @@ namespace MELMETIX.Corelib
         /// <param name="XPath"></param>
         /// <param name="Default"></param>
         /// <returns></returns>
-        public static string Value(XmlNode Node, string XPath, string Default)
+        public static string Value(this XmlNode Node, string XPath, string Default)
         {
             // Unlike the overload above, a missing node never throws; Default is returned and may
             // be null.
@@ -176,7 +176,7 @@ namespace MELMETIX.Corelib
     ////////////////////////////////////////////////////////////////////////
     // StringEx
     ////////////////////////////////////////////////////////////////////////
-    public class StringEx
+    public static class StringEx
     {
         /// <summary>
         /// Quote string and replace quotes in string with double quotes within result string
@@ -184,7 +184,7 @@ namespace MELMETIX.Corelib
         /// <param name="S"></param>
         /// <param name="Quote"></param>
         /// <returns></returns>
-        public static string Quote(string S, char Quote)
+        public static string Quote(this string S, char Quote)
         {
             // Each occurrence of the quote char is doubled and the whole string is wrapped, e.g.
             // Quote("O'Brien", '\'') gives 'O''Brien'. This is the SQL escaping rule used for

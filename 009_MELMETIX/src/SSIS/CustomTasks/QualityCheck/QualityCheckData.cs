@@ -74,18 +74,28 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
     }
 
     /// <summary>
-    /// Values are rebuilt as new objects, but EmptyValue and each update column's Value still point
-    /// at the source's values, not at the copies in newData.Values.
+    /// Values are rebuilt as new objects, and EmptyValue and each update column's Value point at
+    /// the copies in newData.Values.
     /// </summary>
     public QualityCheckData Copy() {
       QualityCheckData newData = new QualityCheckData();
+      foreach (QualityCheckValue value in Values) {
+        QualityCheckValue newValue = new QualityCheckValue();
+        newData.Values.Add(newValue);
+        newValue.Name = value.Name;
+        newValue.ByteValue = value.ByteValue;
+        newValue.DateValue = value.DateValue;
+        newValue.LongValue = value.LongValue;
+        newValue.NumericValue = value.NumericValue;
+        newValue.ShortValue = value.ShortValue;
+      }
       newData.Connections = this.Connections;
       newData.ConnectionManagerId = this.ConnectionManagerId;
       foreach (string exclude in EmptyExcludeTables) {
         newData.EmptyExcludeTables.Add(exclude);
       }
       newData.EmptyTablesCheck = this.EmptyTablesCheck;
-      newData.EmptyValue = this.EmptyValue;
+      newData.EmptyValue = this.EmptyValue == null ? null : newData.Values[Values.IndexOf(this.EmptyValue)];
       foreach (QualityCheckTable table in Tables) {
         QualityCheckTable newTable = new QualityCheckTable();
         newData.Tables.Add(newTable);
@@ -98,7 +108,7 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
           QualityCheckUpdateColumn newUpdate = new QualityCheckUpdateColumn();
           newTable.UpdateColumns.Add(newUpdate);
           newUpdate.Name = update.Name;
-          newUpdate.Value = update.Value;
+          newUpdate.Value = newData.Values[Values.IndexOf(update.Value)];
           newUpdate.ValueType = update.ValueType;
         }
         foreach (QualityCheckRelationTable relation in table.Relations) {
@@ -114,16 +124,6 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
         }
       }
       newData.TaskHost = this.TaskHost;
-      foreach (QualityCheckValue value in Values) {
-        QualityCheckValue newValue = new QualityCheckValue();
-        newData.Values.Add(newValue);
-        newValue.Name = value.Name;
-        newValue.ByteValue = value.ByteValue;
-        newValue.DateValue = value.DateValue;
-        newValue.LongValue = value.LongValue;
-        newValue.NumericValue = value.NumericValue;
-        newValue.ShortValue = value.ShortValue;
-      }
       return newData;
     }
 
@@ -463,9 +463,9 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
           value.Name = valueNode.Value("@name");
           // A non-numeric value throws a FormatException and stops the load.
           value.NumericValue = int.Parse(valueNode.Value("numeric/text()"));
-          value.ByteValue = valueNode.Value("byte/text()");
-          value.ShortValue = valueNode.Value("short/text()");
-          value.LongValue = valueNode.Value("long/text()");
+          value.ByteValue = valueNode.Value("byte/text()", "");
+          value.ShortValue = valueNode.Value("short/text()", "");
+          value.LongValue = valueNode.Value("long/text()", "");
           value.DateValue = new DateTime(int.Parse(valueNode.Value("date/text()").Substring(0, 4)), int.Parse(valueNode.Value("date/text()").Substring(4, 2)), int.Parse(valueNode.Value("date/text()").Substring(6, 2)));
         }
         EmptyTablesCheck = bool.Parse(Node.Value("/qualitychecktask/empty/@enabled"));

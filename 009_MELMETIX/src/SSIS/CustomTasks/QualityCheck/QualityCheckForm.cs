@@ -151,7 +151,7 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck
       this.label1.Name = "label1";
       this.label1.Size = new System.Drawing.Size(239, 13);
       this.label1.TabIndex = 22;
-      this.label1.Text = "Configure the properties of the Period Table Task";
+      this.label1.Text = "Configure the properties of the Quality Check Task";
       // 
       // picLogo
       // 

@@ -30,7 +30,7 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
     public override DTSExecResult Validate(Connections connections, VariableDispenser variableDispenser, IDTSComponentEvents componentEvents, IDTSLogging log) {
       // Only checks that an ID is set; whether that ID matches a connection manager is not checked
       // here.
-      if (Data.ConnectionManagerId == null) {
+      if (string.IsNullOrEmpty(Data.ConnectionManagerId)) {
         componentEvents.FireError(0, "Quality Check Task", "A Connection Manager must be selected", "", 0);
         return DTSExecResult.Failure;
       }
