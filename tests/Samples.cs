@@ -23,7 +23,8 @@ namespace MELMETIX.Tests
 			File.Delete(file);
 			sqlServer = new SqlServerStandIn(Servers.Setting(package, "SqlServerSchemaFile"), null) { Out = output };
 			sqlServer.Start(0);
-			package.Doc.LoadXml(package.Doc.OuterXml.Replace("127.0.0.1,14330", "127.0.0.1," + sqlServer.Port));
+			string samples = System.IO.Path.GetDirectoryName(Path(name)) + "/";
+			package.Doc.LoadXml(package.Doc.OuterXml.Replace("127.0.0.1,14330", "127.0.0.1," + sqlServer.Port).Replace(">samples/", ">" + samples).Replace("=samples/", "=" + samples));
 			package = Reload(package);
 			package.Events.Out = output;
 			return package;

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
-using Common.Delegates;
-using Common.Utility;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 
 #endregion

@@ -1,3 +1,5 @@
+using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+
 namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
 {
 	partial class ExcelEditorUIForm

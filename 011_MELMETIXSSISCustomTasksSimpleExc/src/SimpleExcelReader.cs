@@ -1042,7 +1042,7 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
   [Microsoft.SqlServer.Dts.Pipeline.DtsPipelineComponentAttribute(
     DisplayName = "MELMETIX Simple DataReader for Microsoft Excel",
     Description = "Provides simple import of data from Excel documents (.xls and .xlsx) without requiring additional component installation",
-    ComponentType = ComponentType.Destination,
+    ComponentType = ComponentType.SourceAdapter,
     UITypeName = "MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader.ExcelEditorUI, MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader, Version=1.0.0.0, Culture=neutral, PublicKeyToken=787d85345114c88c",
     IconResource = "MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader.Resources.SSIS.ico")]
   public class ExcelReader : PipelineComponent

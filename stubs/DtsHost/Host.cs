@@ -62,6 +62,7 @@ namespace DtsHost
 		public string FileName;
 		public XmlDocument Doc = new XmlDocument();
 		public Connections Connections = new Connections();
+		public Variables Variables = new Variables();
 		public ConsoleEvents Events = new ConsoleEvents();
 
 		public Package(string fileName)
@@ -170,6 +171,15 @@ namespace DtsHost
 			{
 				if (el.Name == "task")
 					ok = RunTask(el) && ok;
+				else if (el.Name == "dataflow")
+				{
+					Events.Out.WriteLine("Data flow " + el.GetAttribute("name"));
+					DataFlow flow = new DataFlow(this, el);
+					bool flowOk = flow.Run();
+					if (flow.Result != null)
+						Events.Out.WriteLine(flow.Table());
+					ok = flowOk && ok;
+				}
 			}
 			return ok;
 		}
@@ -179,7 +189,11 @@ namespace DtsHost
 			XmlElement el = Find(name);
 			if (el.Name == "task")
 				return EditTask(el);
-			throw new NotSupportedException(el.Name);
+			DataFlow flow = new DataFlow(this, (XmlElement)el.ParentNode);
+			if (!flow.Edit(flow.Elements.IndexOf(el)))
+				return false;
+			Save();
+			return true;
 		}
 	}
 

@@ -165,3 +165,20 @@ namespace Microsoft.SqlServer.Dts.Design
 		bool IsPasteActive { get; }
 	}
 }
+
+namespace Microsoft.SqlServer.Dts.Runtime
+{
+	public class Variable
+	{
+		public string QualifiedName { get; set; }
+		public object Value { get; set; }
+	}
+
+	public class Variables : IEnumerable
+	{
+		readonly List<Variable> list = new List<Variable>();
+		public void Add(Variable variable) { list.Add(variable); }
+		public int Count { get { return list.Count; } }
+		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
+	}
+}
