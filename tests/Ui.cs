@@ -12,6 +12,19 @@ namespace MELMETIX.Tests
 		/// <summary>Presses a form's button, or calls its private handler; returns the texts of the message boxes it showed (each answered with its default button).</summary>
 		public static List<string> Click(object form, string handler)
 		{
+			return Answer(() =>
+			{
+				FieldInfo field = form.GetType().GetField(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+				if (field != null)
+					((Button)field.GetValue(form)).PerformClick();
+				else
+					form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(form, new object[] { form, EventArgs.Empty });
+			});
+		}
+
+		/// <summary>Runs an action; returns the texts of the message boxes it showed (each answered with its default button).</summary>
+		public static List<string> Answer(Action action)
+		{
 			List<string> shown = new List<string>();
 			Timer timer = new Timer { Interval = 50 };
 			timer.Tick += (s, e) =>
@@ -27,11 +40,7 @@ namespace MELMETIX.Tests
 			timer.Start();
 			try
 			{
-				FieldInfo field = form.GetType().GetField(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
-				if (field != null)
-					((Button)field.GetValue(form)).PerformClick();
-				else
-					form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(form, new object[] { form, EventArgs.Empty });
+				action();
 			}
 			finally
 			{

@@ -154,8 +154,6 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheckPipeline
                                 break;
                             case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_UI1: //17
                                 break;
-                            case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBDATE: //133
-                                break;
                             case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBTIME: //134
                                 break;
                             case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_STR: //129
@@ -191,6 +189,7 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheckPipeline
                             case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DATE: //7
                             case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_FILETIME: //64
                             case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBTIMESTAMP: //135
+                            case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBDATE: //133
                                 buffer.SetDateTime(this.Data.QualityCheckItems[i].RuntimeColumnID, Convert.ToDateTime(this.Data.QualityCheckItems[i].RuntimeValue, CultureInfo.InvariantCulture));
                                 break;
                             

@@ -30,6 +30,16 @@ namespace DtsHost
 			Elements = element.SelectNodes("component").Cast<XmlElement>().ToList();
 			foreach (XmlElement el in Elements)
 				Components.Add(Load(el));
+			// Each component takes the previous one's output; a synchronous output passes its input's rows on.
+			for (int i = 0; i < Components.Count; i++)
+			{
+				IDTSComponentMetaData100 md = Components[i].ComponentMetaData;
+				if (i > 0 && md.InputCollection.Count > 0)
+					md.InputCollection[0].Upstream = Components[i - 1].ComponentMetaData.OutputCollection[0];
+				foreach (IDTSOutput100 output in md.OutputCollection)
+					if (output.SynchronousInputID != 0)
+						output.SynchronousInput = md.InputCollection.FindObjectByID(output.SynchronousInputID);
+			}
 		}
 
 		PipelineComponent Load(XmlElement el)
@@ -58,6 +68,8 @@ namespace DtsHost
 					connection.Name = c.GetAttribute("name");
 					connection.ConnectionManagerID = c.GetAttribute("connectionManagerID");
 				}
+				foreach (XmlElement i in saved.SelectNodes("input"))
+					md.InputCollection.Add(int.Parse(i.GetAttribute("id"))).Name = i.GetAttribute("name");
 				foreach (XmlElement o in saved.SelectNodes("output"))
 				{
 					IDTSOutput100 output = md.OutputCollection.Add(int.Parse(o.GetAttribute("id")));
@@ -116,6 +128,8 @@ namespace DtsHost
 				Add(saved, "property", "id", p.ID, "name", p.Name, "type", Convert.GetTypeCode(p.Value), "expressionType", p.ExpressionType).InnerText = Convert.ToString(p.Value, CultureInfo.InvariantCulture);
 			foreach (IDTSRuntimeConnection100 c in md.RuntimeConnectionCollection)
 				Add(saved, "connection", "id", c.ID, "name", c.Name, "connectionManagerID", c.ConnectionManagerID);
+			foreach (IDTSInput100 i in md.InputCollection)
+				Add(saved, "input", "id", i.ID, "name", i.Name);
 			foreach (IDTSOutput100 o in md.OutputCollection)
 			{
 				XmlElement output = Add(saved, "output", "id", o.ID, "name", o.Name, "synchronousInputID", o.SynchronousInputID, "exclusionGroup", o.ExclusionGroup);
@@ -171,7 +185,7 @@ namespace DtsHost
 				foreach (PipelineComponent component in Components.Skip(1))
 				{
 					Result.Rewind();
-					component.ProcessInput(0, Result);
+					component.ProcessInput(component.ComponentMetaData.InputCollection[0].ID, Result);
 				}
 				foreach (PipelineComponent component in Components)
 					component.PostExecute();

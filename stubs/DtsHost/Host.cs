@@ -208,7 +208,7 @@ namespace DtsHost
 				Servers.Start(package);
 				if (args[0] == "edit")
 				{
-					Application.EnableVisualStyles();
+					System.Windows.Forms.Application.EnableVisualStyles();
 					Console.WriteLine(package.Edit(args[2]) ? "Saved " + args[1] : "Cancelled");
 					return 0;
 				}

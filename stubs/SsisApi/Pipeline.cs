@@ -160,8 +160,59 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 		public int SynchronousInputID { get; set; }
 		public int ExclusionGroup { get; set; }
 		public bool IsErrorOut { get; set; }
-		/// <summary>The buffer that carries this output's rows: its own ID.</summary>
-		public int Buffer { get { return ID; } }
+		/// <summary>The input whose rows this synchronous output passes on; set by the host.</summary>
+		public IDTSInput100 SynchronousInput { get; set; }
+		/// <summary>The buffer that carries this output's rows: its own, or its synchronous input's.</summary>
+		public int Buffer { get { return SynchronousInput != null ? SynchronousInput.Buffer : ID; } }
+
+		internal IEnumerable<IDTSVirtualInputColumn100> Columns()
+		{
+			IEnumerable<IDTSVirtualInputColumn100> passed = SynchronousInput != null ? SynchronousInput.GetVirtualInput().VirtualInputColumnCollection.Cast<IDTSVirtualInputColumn100>() : Enumerable.Empty<IDTSVirtualInputColumn100>();
+			return passed.Concat(OutputColumnCollection.Cast<IDTSOutputColumn100>().Select(c => new IDTSVirtualInputColumn100 { ID = c.ID, Name = c.Name, LineageID = c.LineageID, DataType = c.DataType, Length = c.Length, Precision = c.Precision, Scale = c.Scale, CodePage = c.CodePage }));
+		}
+	}
+
+	public class IDTSInputColumn100 : DtsColumn
+	{
+		public int LineageID { get; set; }
+	}
+
+	public class IDTSInputColumnCollection100 : DtsCollection<IDTSInputColumn100>
+	{
+		public IDTSInputColumnCollection100(IdSource ids) : base(ids) { }
+	}
+
+	public class IDTSVirtualInputColumn100 : DtsColumn
+	{
+		public int LineageID { get; set; }
+	}
+
+	public class IDTSVirtualInput100
+	{
+		public List<IDTSVirtualInputColumn100> VirtualInputColumnCollection { get; set; }
+	}
+
+	public class IDTSInput100 : DtsObject
+	{
+		IDTSInputColumnCollection100 columns;
+		IDTSExternalMetadataColumnCollection100 external;
+
+		public IDTSInputColumnCollection100 InputColumnCollection { get { return columns ?? (columns = new IDTSInputColumnCollection100(Ids)); } }
+		public IDTSExternalMetadataColumnCollection100 ExternalMetadataColumnCollection { get { return external ?? (external = new IDTSExternalMetadataColumnCollection100(Ids)); } }
+		/// <summary>The output attached to this input; set by the host.</summary>
+		public IDTSOutput100 Upstream { get; set; }
+		public int Buffer { get { return Upstream.Buffer; } }
+
+		/// <summary>The columns the upstream output makes available, with their lineage IDs and types.</summary>
+		public IDTSVirtualInput100 GetVirtualInput()
+		{
+			return new IDTSVirtualInput100 { VirtualInputColumnCollection = Upstream == null ? new List<IDTSVirtualInputColumn100>() : Upstream.Columns().ToList() };
+		}
+	}
+
+	public class IDTSInputCollection100 : DtsCollection<IDTSInput100>
+	{
+		public IDTSInputCollection100(IdSource ids) : base(ids) { }
 	}
 
 	public class IDTSOutputColumnCollection100 : DtsCollection<IDTSOutputColumn100>
@@ -216,12 +267,32 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 			ID = ids.New();
 			CustomPropertyCollection = new IDTSCustomPropertyCollection100(ids);
 			OutputCollection = new IDTSOutputCollection100(ids);
+			InputCollection = new IDTSInputCollection100(ids);
 			RuntimeConnectionCollection = new IDTSRuntimeConnectionCollection100(ids);
 		}
 
 		public string ComponentClassID { get; set; }
 		public IDTSCustomPropertyCollection100 CustomPropertyCollection { get; private set; }
 		public IDTSOutputCollection100 OutputCollection { get; private set; }
+		public IDTSInputCollection100 InputCollection { get; private set; }
+		public bool UsesDispositions { get; set; }
+		public bool ValidateExternalMetadata { get; set; }
+
+		IEnumerable<IDTSInputColumn100> InvalidInputColumns(IDTSInput100 input)
+		{
+			List<int> lineages = input.GetVirtualInput().VirtualInputColumnCollection.Select(c => c.LineageID).ToList();
+			return input.InputColumnCollection.Cast<IDTSInputColumn100>().Where(c => !lineages.Contains(c.LineageID)).ToList();
+		}
+
+		/// <summary>True when every input column still has its upstream lineage.</summary>
+		public bool AreInputColumnsValid { get { return InputCollection.Cast<IDTSInput100>().All(i => !InvalidInputColumns(i).Any()); } }
+
+		public void RemoveInvalidInputColumns()
+		{
+			foreach (IDTSInput100 input in InputCollection)
+				foreach (IDTSInputColumn100 column in InvalidInputColumns(input))
+					input.InputColumnCollection.RemoveObjectByID(column.ID);
+		}
 		public IDTSRuntimeConnectionCollection100 RuntimeConnectionCollection { get; private set; }
 		/// <summary>Where the component's events go; set by the host.</summary>
 		public IDTSComponentEvents Events { get; set; }
@@ -348,6 +419,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 
 		public void RemoveAllInputsOutputsAndCustomProperties()
 		{
+			ComponentMetaData.InputCollection.RemoveAll();
 			ComponentMetaData.OutputCollection.RemoveAll();
 			ComponentMetaData.CustomPropertyCollection.RemoveAll();
 		}

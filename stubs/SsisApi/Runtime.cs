@@ -182,3 +182,51 @@ namespace Microsoft.SqlServer.Dts.Runtime
 		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
 	}
 }
+
+namespace Microsoft.SqlServer.Dts.Runtime
+{
+	using Microsoft.SqlServer.Dts.Runtime.Wrapper;
+
+	public class DataTypeInfo
+	{
+		/// <summary>The DataType enum name, e.g. DT_WSTR.</summary>
+		public string TypeEnumName { get; set; }
+		/// <summary>The display name, e.g. "Unicode string".</summary>
+		public string TypeName { get; set; }
+	}
+
+	public class DataTypeInfos : IEnumerable
+	{
+		internal readonly List<DataTypeInfo> list = new List<DataTypeInfo>();
+		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
+	}
+
+	public class Application
+	{
+		static readonly Dictionary<DataType, string> names = new Dictionary<DataType, string>
+		{
+			{ DataType.DT_EMPTY, "empty" }, { DataType.DT_NULL, "null" }, { DataType.DT_I2, "two-byte signed integer" },
+			{ DataType.DT_I4, "four-byte signed integer" }, { DataType.DT_R4, "float" }, { DataType.DT_R8, "double-precision float" },
+			{ DataType.DT_CY, "currency" }, { DataType.DT_DATE, "date" }, { DataType.DT_BOOL, "Boolean" }, { DataType.DT_DECIMAL, "decimal" },
+			{ DataType.DT_I1, "single-byte signed integer" }, { DataType.DT_UI1, "single-byte unsigned integer" },
+			{ DataType.DT_UI2, "two-byte unsigned integer" }, { DataType.DT_UI4, "four-byte unsigned integer" },
+			{ DataType.DT_I8, "eight-byte signed integer" }, { DataType.DT_UI8, "eight-byte unsigned integer" },
+			{ DataType.DT_FILETIME, "file timestamp" }, { DataType.DT_GUID, "unique identifier" }, { DataType.DT_BYTES, "byte stream" },
+			{ DataType.DT_STR, "string" }, { DataType.DT_WSTR, "Unicode string" }, { DataType.DT_NUMERIC, "numeric" },
+			{ DataType.DT_DBDATE, "database date" }, { DataType.DT_DBTIME, "database time" }, { DataType.DT_DBTIMESTAMP, "database timestamp" },
+			{ DataType.DT_IMAGE, "image" }, { DataType.DT_TEXT, "text stream" }, { DataType.DT_NTEXT, "Unicode text stream" }
+		};
+
+		/// <summary>One entry per data type.</summary>
+		public DataTypeInfos DataTypeInfos
+		{
+			get
+			{
+				DataTypeInfos infos = new DataTypeInfos();
+				foreach (KeyValuePair<DataType, string> name in names)
+					infos.list.Add(new DataTypeInfo { TypeEnumName = name.Key.ToString(), TypeName = name.Value });
+				return infos;
+			}
+		}
+	}
+}
