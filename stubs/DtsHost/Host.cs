@@ -78,9 +78,24 @@ namespace DtsHost
 				cm.ConnectionString = el.GetAttribute("connectionString");
 				Connections.Add(cm);
 			}
+			foreach (XmlElement el in Doc.DocumentElement.SelectNodes("variable"))
+			{
+				Variable variable = new Variable();
+				variable.QualifiedName = el.GetAttribute("name");
+				variable.Name = variable.QualifiedName.Substring(variable.QualifiedName.LastIndexOf(':') + 1);
+				variable.DataType = (TypeCode)Enum.Parse(typeof(TypeCode), el.GetAttribute("type"));
+				variable.Value = Convert.ChangeType(el.GetAttribute("value"), variable.DataType, System.Globalization.CultureInfo.InvariantCulture);
+				// A variable's ID is stable: the one saved, else one made from its qualified name.
+				variable.ID = el.HasAttribute("id") ? el.GetAttribute("id") : new Guid(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(variable.QualifiedName))).ToString("B").ToUpperInvariant();
+				Variables.Add(variable);
+			}
 		}
 
-		public void Save() { Doc.Save(FileName); }
+		public void Save()
+		{
+			using (StreamWriter writer = new StreamWriter(FileName, false, new System.Text.UTF8Encoding(false)))
+				Doc.Save(writer);
+		}
 
 		public XmlElement Find(string name)
 		{
@@ -146,7 +161,7 @@ namespace DtsHost
 			try
 			{
 				Task task = CreateTask(el);
-				VariableDispenser dispenser = new VariableDispenser();
+				VariableDispenser dispenser = new VariableDispenser(Variables);
 				DTSExecResult result = task.Validate(Connections, dispenser, Events, Events);
 				Events.Out.WriteLine("Validate " + name + ": " + result);
 				if (result != DTSExecResult.Success)

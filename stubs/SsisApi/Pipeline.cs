@@ -406,6 +406,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 	{
 		public IDTSComponentMetaData100 ComponentMetaData { get; set; }
 		public IDTSBufferManager100 BufferManager { get; set; }
+		public VariableDispenser VariableDispenser { get; set; }
 
 		public virtual void ProvideComponentProperties() { }
 		public virtual DTSValidationStatus Validate() { return DTSValidationStatus.VS_ISVALID; }

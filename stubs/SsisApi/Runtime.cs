@@ -72,6 +72,14 @@ namespace Microsoft.SqlServer.Dts.Runtime
 		public string CreationName { get; set; }
 		public string ConnectionString { get; set; }
 		public string Description { get; set; }
+		object innerObject;
+
+		/// <summary>For an ADO.NET connection manager, its ConnectionManagerAdoNet.</summary>
+		public object InnerObject
+		{
+			get { return innerObject ?? (CreationName != null && CreationName.StartsWith("ADO.NET:") ? innerObject = new ConnectionManagerAdoNet(this) : null); }
+			set { innerObject = value; }
+		}
 
 		/// <summary>For "ADO.NET:type" creates that DbConnection with the connection string and opens it.</summary>
 		public object AcquireConnection(object txn)
@@ -135,8 +143,56 @@ namespace Microsoft.SqlServer.Dts.Runtime
 		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
 	}
 
+	/// <summary>Hands out the package's variables by ID or qualified name, as locked collections.</summary>
 	public class VariableDispenser
 	{
+		readonly Variables variables;
+		readonly List<Variable> locked = new List<Variable>();
+
+		public VariableDispenser(Variables variables) { this.variables = variables ?? new Variables(); }
+
+		Variable Find(object variable)
+		{
+			string key = Convert.ToString(variable);
+			Variable found = variables.Cast<Variable>().FirstOrDefault(v => string.Equals(v.ID, key, StringComparison.OrdinalIgnoreCase) || v.QualifiedName == key || v.Name == key);
+			if (found == null)
+				throw new System.Runtime.InteropServices.COMException("The variable " + key + " was not found.");
+			return found;
+		}
+
+		public void LockForRead(object variable) { locked.Add(Find(variable)); }
+
+		public void GetVariables(out Wrapper.IDTSVariables100 variables)
+		{
+			variables = new Wrapper.IDTSVariables100(locked);
+			locked.Clear();
+		}
+
+		public void LockOneForRead(object variable, ref Wrapper.IDTSVariables100 variables)
+		{
+			variables = new Wrapper.IDTSVariables100(new List<Variable> { Find(variable) });
+		}
+	}
+
+	public static class DtsConvert
+	{
+		public static ConnectionManager ToConnectionManager(object connectionManager) { return (ConnectionManager)connectionManager; }
+
+		public static Variables ToVariables(Wrapper.IDTSVariables100 variables)
+		{
+			Variables result = new Variables();
+			foreach (Variable variable in variables.list)
+				result.Add(variable);
+			return result;
+		}
+	}
+
+	/// <summary>The inner object of an ADO.NET connection manager.</summary>
+	public class ConnectionManagerAdoNet : Wrapper.IDTSConnectionManager100
+	{
+		readonly ConnectionManager owner;
+		public ConnectionManagerAdoNet(ConnectionManager owner) { this.owner = owner; }
+		public object AcquireConnection(object txn) { return owner.AcquireConnection(txn); }
 	}
 }
 
@@ -170,8 +226,22 @@ namespace Microsoft.SqlServer.Dts.Runtime
 {
 	public class Variable
 	{
+		/// <summary>"{GUID}"</summary>
+		public string ID { get; set; }
+		public string Name { get; set; }
 		public string QualifiedName { get; set; }
+		public TypeCode DataType { get; set; }
 		public object Value { get; set; }
+	}
+
+	public class VariableEnumerator : IEnumerator
+	{
+		readonly IEnumerator<Variable> inner;
+		internal VariableEnumerator(IEnumerable<Variable> list) { inner = list.GetEnumerator(); }
+		public Variable Current { get { return inner.Current; } }
+		object IEnumerator.Current { get { return inner.Current; } }
+		public bool MoveNext() { return inner.MoveNext(); }
+		public void Reset() { inner.Reset(); }
 	}
 
 	public class Variables : IEnumerable
@@ -179,7 +249,8 @@ namespace Microsoft.SqlServer.Dts.Runtime
 		readonly List<Variable> list = new List<Variable>();
 		public void Add(Variable variable) { list.Add(variable); }
 		public int Count { get { return list.Count; } }
-		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
+		public VariableEnumerator GetEnumerator() { return new VariableEnumerator(list); }
+		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 }
 
@@ -228,5 +299,24 @@ namespace Microsoft.SqlServer.Dts.Runtime
 				return infos;
 			}
 		}
+	}
+}
+
+namespace Microsoft.SqlServer.Dts.Runtime.Wrapper
+{
+	public interface IDTSConnectionManager100
+	{
+		object AcquireConnection(object pTransaction);
+	}
+
+	/// <summary>Variables locked for reading.</summary>
+	public class IDTSVariables100 : IEnumerable
+	{
+		internal readonly List<Variable> list;
+		public IDTSVariables100(List<Variable> variables) { list = new List<Variable>(variables); }
+		public int Count { get { return list.Count; } }
+		public Variable this[object index] { get { return index is int ? list[(int)index] : list.First(v => v.QualifiedName == Convert.ToString(index) || v.Name == Convert.ToString(index)); } }
+		public void Unlock() { }
+		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
 	}
 }

@@ -115,16 +115,16 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
         private void ButtonPreview_Click(System.Object sender, System.EventArgs e)
         {
 
-            string SQL = CreateSQLCommand(TextBoxSqlCommand.Text);
-
-            TextBoxPreviewSqlCommand.Text = SQL;
-            // Shrinks the command box so it ends 6 px above the preview label, exposing the
-            // preview text. With the designer layout: 315 - 193 - 6 = 116 px.
-            TextBoxSqlCommand.Height = LabelPreviewSqlCommand.Top - TextBoxSqlCommand.Top - 6;
-
             ErrorObject error = ValidateForm();
             if (!error.isError)
             {
+                string SQL = CreateSQLCommand(TextBoxSqlCommand.Text);
+
+                TextBoxPreviewSqlCommand.Text = SQL;
+                // Shrinks the command box so it ends 6 px above the preview label, exposing the
+                // preview text. With the designer layout: 315 - 193 - 6 = 116 px.
+                TextBoxSqlCommand.Height = LabelPreviewSqlCommand.Top - TextBoxSqlCommand.Top - 6;
+
                 error = RunQuery(SQL, SQLQueryType.Preview);
             }
 
