@@ -1,6 +1,9 @@
 using System.IO;
 using DtsHost;
 
+// The editors share one X display and Mono's Windows Forms: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MELMETIX.Tests
 {
 	public static class Samples
