@@ -76,6 +76,15 @@ namespace DtsHost
 				cm.ID = el.GetAttribute("id");
 				cm.CreationName = el.GetAttribute("creationName");
 				cm.ConnectionString = el.GetAttribute("connectionString");
+				if (el.HasAttribute("type"))
+				{
+					// A project connection manager: its inner object is made from the type its DtsConnection attribute marks.
+					ConnectionManagerBase inner = (ConnectionManagerBase)Activator.CreateInstance(LoadType(el.GetAttribute("type")));
+					inner.ConnectionString = cm.ConnectionString;
+					foreach (XmlElement p in el.SelectNodes("property"))
+						inner.GetType().GetProperty(p.GetAttribute("name")).SetValue(inner, p.GetAttribute("value"));
+					cm.InnerObject = inner;
+				}
 				Connections.Add(cm);
 			}
 			foreach (XmlElement el in Doc.DocumentElement.SelectNodes("variable"))

@@ -81,9 +81,14 @@ namespace Microsoft.SqlServer.Dts.Runtime
 			set { innerObject = value; }
 		}
 
-		/// <summary>For "ADO.NET:type" creates that DbConnection with the connection string and opens it.</summary>
+		/// <summary>
+		/// A project connection manager hands on to its inner object; for "ADO.NET:type" this creates
+		/// that DbConnection with the connection string and opens it.
+		/// </summary>
 		public object AcquireConnection(object txn)
 		{
+			if (innerObject is ConnectionManagerBase)
+				return ((ConnectionManagerBase)innerObject).AcquireConnection(txn);
 			if (CreationName != null && CreationName.StartsWith("ADO.NET:"))
 			{
 				DbConnection con = (DbConnection)Activator.CreateInstance(FindType(CreationName.Substring(8)));
@@ -96,7 +101,10 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
 		public void ReleaseConnection(object connection)
 		{
-			(connection as IDisposable)?.Dispose();
+			if (innerObject is ConnectionManagerBase)
+				((ConnectionManagerBase)innerObject).ReleaseConnection(connection);
+			else
+				(connection as IDisposable)?.Dispose();
 		}
 
 		internal static Type FindType(string name)
@@ -110,6 +118,24 @@ namespace Microsoft.SqlServer.Dts.Runtime
 					return t;
 			throw new TypeLoadException("Type " + name + " not found");
 		}
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class DtsConnectionAttribute : Attribute
+	{
+		public string ConnectionType { get; set; }
+		public string DisplayName { get; set; }
+		public string Description { get; set; }
+		public string UITypeName { get; set; }
+	}
+
+	/// <summary>Base of a project's own connection manager: the inner object of its ConnectionManager.</summary>
+	public abstract class ConnectionManagerBase
+	{
+		public virtual string ConnectionString { get; set; }
+		public virtual object AcquireConnection(object txn) { return null; }
+		public virtual void ReleaseConnection(object connection) { }
+		public virtual DTSExecResult Validate(IDTSInfoEvents infoEvents) { return DTSExecResult.Success; }
 	}
 
 	public class Connections : IEnumerable

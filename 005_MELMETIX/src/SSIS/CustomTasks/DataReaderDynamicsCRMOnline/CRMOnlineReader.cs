@@ -19,7 +19,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
     /// </summary>
     [DtsPipelineComponent(DisplayName = "MELMETIX DataReader for Dynamics CRM Online",
         Description = "MELMETIX DataReader Source for Microsoft Dynamcis CRM Online",
-        ComponentType = Microsoft.SqlServer.Dts.Pipeline.ComponentType.Destination,
+        ComponentType = Microsoft.SqlServer.Dts.Pipeline.ComponentType.SourceAdapter,
                UITypeName = "MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline.SQLEditorUI, MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline, Version=1.0.0.0, Culture=neutral, PublicKeyToken=787d85345114c88c",
         IconResource = "MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline.Resources.SSIS.ico")]
     public class CRMOnlineReader : PipelineComponent

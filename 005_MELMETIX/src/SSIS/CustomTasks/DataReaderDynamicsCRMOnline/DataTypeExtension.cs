@@ -9,7 +9,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
         /// Maps a CRM type name to the .NET type used for pipeline columns; unknown names return
         /// null.
         /// </summary>
-        public static Type GetDataType(CRMLib.IDatatype dataType)
+        public static Type GetDataType(this CRMLib.IDatatype dataType)
         {
             Type returnValue;
             switch(dataType.OrgName)

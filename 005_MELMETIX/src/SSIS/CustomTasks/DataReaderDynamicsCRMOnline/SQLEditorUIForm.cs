@@ -486,10 +486,10 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
                                 attrib = (CRMLib.ICRMAttribute)node.Tag;
                                 DataGridViewPreview.Columns[colIdx].Tag = (CRMLib.ICRMAttribute)node.Tag;
                                 DataGridViewPreview.Columns[colIdx].HeaderText = attrib.Name;
-                                // Columns are named by the attribute's display name. Result items
-                                // are matched to columns by ColumnName, and items with no matching
+                                // Columns are named by the attribute's logical name, as result items
+                                // are matched to columns by ColumnName; items with no matching
                                 // column are skipped.
-                                DataGridViewPreview.Columns[colIdx].Name = attrib.Name;
+                                DataGridViewPreview.Columns[colIdx].Name = attrib.LogicalName;
                                 DataGridViewPreview.Columns[colIdx].AutoSizeMode = DataGridViewAutoSizeColumnMode.ColumnHeader;
                                 colIdx++;
                             }
