@@ -17,6 +17,21 @@ namespace MELMETIX.Tests
 			return System.IO.Path.Combine(dir, "samples", name);
 		}
 
+		static GoogleStandIn google;
+
+		/// <summary>The Google stand-in, started once, with Google's addresses sent to it.</summary>
+		public static GoogleStandIn Google(StringWriter output)
+		{
+			if (google == null)
+			{
+				google = new GoogleStandIn(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "google-data.json"));
+				google.Start(0);
+				google.Redirect();
+			}
+			google.Out = output;
+			return google;
+		}
+
 		/// <summary>A copy of a sample package beside it, with its events and a fresh SQL Server stand-in written to output.</summary>
 		public static Package Load(string name, StringWriter output, out SqlServerStandIn sqlServer)
 		{

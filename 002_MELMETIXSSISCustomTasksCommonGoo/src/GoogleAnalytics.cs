@@ -231,7 +231,7 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
             // can tell a token refresh apart from a plain retry.
             if (error._Code == "401")
             {//https://developers.google.com/analytics/devguides/config/mgmt/v3/errors
-                error._Message = "Google responded with Error: 401 - " + error._Reason + " User rate limit has been exceeded. Waiting and trying again.";
+                error._Message = "Google responded with Error: 401 - " + error._Reason + " Invalid or expired credentials. Refreshing the token and trying again.";
                 error._RetryType = "OauthRetry";
                 return error;
             }

@@ -219,7 +219,7 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
             _RequestedURI = string.Empty;
 
             // Precedence: a pending rerun wins over the next link, and the next link wins over the
-            // main request. Rerun already holds the full URI with its token, so the token is not
+            // main request. Rerun holds the failed URI without its token, so the current token is
             // appended again.
             if (Rerun != null)
             {
@@ -227,7 +227,7 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
                 TrackerMessageUrl = _RequestURL; 
                 
                 // set the Rerun link which was the last one we tried.
-                _RequestedURI = Rerun;
+                _RequestedURI = Rerun + "&oauth_token=" + _myConnection.state.AccessToken;
                 DebugLog.log(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "Re-running previous link: ");
             }
             else if (string.IsNullOrEmpty(JsonResponseNextLink))
@@ -268,9 +268,10 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
                 DebugLog.log(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, 
                     RequestType + " - " + TrackerLabel + " - " + TrackerMessageUrl + " - Error -" + _RowsReturned.ToString());
                 DebugLog.log(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, "Error - attempting to handle it.");
-                // Store the exact URI that failed so the retry sends the same page. It must be set
-                // before HandelErrors, because the retry re-enters getdataJson.
-                Rerun = RequestedURI;
+                // Store the URI that failed, less its token, so the retry sends the same page with
+                // the token current then. It must be set before HandelErrors, because the retry
+                // re-enters getdataJson.
+                Rerun = System.Text.RegularExpressions.Regex.Replace(RequestedURI, "&oauth_token=[^&]*", "");
                 HandelErrors();
             }
             else

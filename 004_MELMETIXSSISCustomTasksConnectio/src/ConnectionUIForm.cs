@@ -488,7 +488,7 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionGoogleAnalytics
                 // Setting Checked here raises AfterCheck, which fills in the description for this
                 // profile.
                 e.Node.Checked = e.Node.Checked ? false : true;
-                setDescription(e.Node.Parent.Tag.ToString());
+                setDescription(e.Node);
                 return;
             }
 
@@ -496,16 +496,16 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionGoogleAnalytics
         }
 
         /// <summary>
-        /// Shows the names for the selected profile. Any lookup failure, such as no selected node
-        /// or an id not found, leaves the box empty instead of raising an error.
+        /// Shows the names for the given profile node. Any lookup failure, such as an id not found,
+        /// leaves the box empty instead of raising an error.
         /// </summary>
-        public void setDescription(string accountId)
+        public void setDescription(TreeNode node)
         {
             tbDiscription.Text = "";
             try
             {
-                Account account = accounts.Where(a => a.id == accountId).FirstOrDefault();
-                Profile profile = account.profiles.Where(a => a.id == treeView1.SelectedNode.Tag.ToString()).FirstOrDefault();
+                Account account = accounts.Where(a => a.id == node.Parent.Tag.ToString()).FirstOrDefault();
+                Profile profile = account.profiles.Where(a => a.id == node.Tag.ToString()).FirstOrDefault();
                 tbDiscription.AppendLine("Account Name: " + account.name);
                 tbDiscription.AppendLine("Web-Property Name: " + profile.webPropertyName);
                 tbDiscription.AppendLine("Profile Name: " + profile.name);
@@ -532,7 +532,7 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionGoogleAnalytics
                 return;
             }
 
-            setDescription(e.Node.Parent.Tag.ToString());
+            setDescription(e.Node);
         }
 
         #endregion

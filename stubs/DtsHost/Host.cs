@@ -108,7 +108,7 @@ namespace DtsHost
 
 		public XmlElement Find(string name)
 		{
-			XmlElement el = (XmlElement)Doc.DocumentElement.SelectSingleNode("//*[(self::task or self::component) and @name='" + name.Replace("'", "") + "']");
+			XmlElement el = (XmlElement)Doc.DocumentElement.SelectSingleNode("//*[(self::task or self::component or self::connection) and @name='" + name.Replace("'", "") + "']");
 			if (el == null)
 				throw new ArgumentException("No task or component named " + name);
 			return el;
@@ -158,6 +158,29 @@ namespace DtsHost
 					return false;
 			}
 			SaveTask(el, (Task)host.InnerObject);
+			Save();
+			return true;
+		}
+
+		/// <summary>Opens a project connection manager's editor as the designer does (New when it has no properties yet, else Edit); true when it returned OK.</summary>
+		public bool EditConnection(XmlElement el)
+		{
+			ConnectionManager cm = Connections[el.GetAttribute("name")];
+			DtsConnectionAttribute attr = cm.InnerObject.GetType().GetCustomAttribute<DtsConnectionAttribute>();
+			IDtsConnectionManagerUI ui = (IDtsConnectionManagerUI)Activator.CreateInstance(LoadType(attr.UITypeName));
+			ui.Initialize(cm, new ServiceProvider(this));
+			bool isNew = el.SelectNodes("property").Count == 0;
+			if (!(isNew ? ui.New(null, Connections, new ConnectionManagerUIArgs()) : ui.Edit(null, Connections, new ConnectionManagerUIArgs())))
+				return false;
+			foreach (XmlNode old in el.SelectNodes("property"))
+				el.RemoveChild(old);
+			foreach (PropertyInfo property in cm.InnerObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.CanWrite && p.PropertyType == typeof(string)))
+			{
+				XmlElement p = Doc.CreateElement("property");
+				p.SetAttribute("name", property.Name);
+				p.SetAttribute("value", (string)property.GetValue(cm.InnerObject) ?? "");
+				el.AppendChild(p);
+			}
 			Save();
 			return true;
 		}
@@ -213,6 +236,8 @@ namespace DtsHost
 			XmlElement el = Find(name);
 			if (el.Name == "task")
 				return EditTask(el);
+			if (el.Name == "connection")
+				return EditConnection(el);
 			DataFlow flow = new DataFlow(this, (XmlElement)el.ParentNode);
 			if (!flow.Edit(flow.Elements.IndexOf(el)))
 				return false;

@@ -21,10 +21,19 @@ namespace DtsHost
 			return name.EndsWith("File") ? Path.Combine(Path.GetDirectoryName(Path.GetFullPath(package.FileName)), value) : value;
 		}
 
+		public static GoogleStandIn Google;
+
 		public static void Start(Package package)
 		{
 			SqlServer = new SqlServerStandIn(Setting(package, "SqlServerSchemaFile"), Setting(package, "SqlServerCatalogue"));
 			SqlServer.Start(int.Parse(Setting(package, "SqlServerPort")));
+			// When the settings name the Google stand-in, Google's addresses are sent to it.
+			if (!string.IsNullOrEmpty(Setting(package, "GooglePort")))
+			{
+				Google = new GoogleStandIn(Path.Combine(Path.GetDirectoryName(typeof(Servers).Assembly.Location), Setting(package, "GoogleDataFile")));
+				Google.Start(int.Parse(Setting(package, "GooglePort")));
+				Google.Redirect();
+			}
 		}
 	}
 }

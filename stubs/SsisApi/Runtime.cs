@@ -81,6 +81,9 @@ namespace Microsoft.SqlServer.Dts.Runtime
 			set { innerObject = value; }
 		}
 
+		/// <summary>The inner object's properties, by name.</summary>
+		public DtsProperties Properties { get { return new DtsProperties(this); } }
+
 		/// <summary>
 		/// A project connection manager hands on to its inner object; for "ADO.NET:type" this creates
 		/// that DbConnection with the connection string and opens it.
@@ -118,6 +121,22 @@ namespace Microsoft.SqlServer.Dts.Runtime
 					return t;
 			throw new TypeLoadException("Type " + name + " not found");
 		}
+	}
+
+	public class DtsProperties
+	{
+		readonly ConnectionManager owner;
+		internal DtsProperties(ConnectionManager owner) { this.owner = owner; }
+		public DtsProperty this[string name] { get { return new DtsProperty(owner.InnerObject.GetType().GetProperty(name)); } }
+	}
+
+	/// <summary>A property of a connection manager's inner object.</summary>
+	public class DtsProperty
+	{
+		readonly System.Reflection.PropertyInfo property;
+		internal DtsProperty(System.Reflection.PropertyInfo property) { this.property = property; }
+		public object GetValue(object o) { return property.GetValue(((ConnectionManager)o).InnerObject); }
+		public void SetValue(object o, object value) { property.SetValue(((ConnectionManager)o).InnerObject, value); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -237,6 +256,19 @@ namespace Microsoft.SqlServer.Dts.Runtime.Design
 	public interface IDtsConnectionService
 	{
 		Connections GetConnections();
+	}
+
+	public class ConnectionManagerUIArgs
+	{
+	}
+
+	public interface IDtsConnectionManagerUI
+	{
+		void Initialize(ConnectionManager connectionManager, IServiceProvider serviceProvider);
+		bool New(IWin32Window parentWindow, Connections connections, ConnectionManagerUIArgs connectionUIArgs);
+		bool Edit(IWin32Window parentWindow, Connections connections, ConnectionManagerUIArgs connectionUIArgs);
+		void Delete(IWin32Window parentWindow);
+		void Help(IWin32Window parentWindow);
 	}
 }
 
