@@ -108,7 +108,8 @@ namespace DtsHost
 
 		public XmlElement Find(string name)
 		{
-			XmlElement el = (XmlElement)Doc.DocumentElement.SelectSingleNode("//*[(self::task or self::component or self::connection) and @name='" + name.Replace("'", "") + "']");
+			string named = "[@name='" + name.Replace("'", "") + "']";
+			XmlElement el = (XmlElement)(Doc.DocumentElement.SelectSingleNode("//*[self::task or self::component]" + named) ?? Doc.DocumentElement.SelectSingleNode("connection" + named));
 			if (el == null)
 				throw new ArgumentException("No task or component named " + name);
 			return el;
