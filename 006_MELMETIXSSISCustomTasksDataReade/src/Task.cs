@@ -154,15 +154,15 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 			bool bFireAgain = true;
 			ComponentMetaData.FireInformation(0, ComponentMetaData.Name, "Validating task", "", 0, ref bFireAgain);
 
-            // Check Output[0]
-            IDTSOutput100 output = ComponentMetaData.OutputCollection[0];
-
             if (ComponentMetaData.OutputCollection.Count == 0)
             {
                 ComponentMetaData.FireError(0, "Validate", "No output columns specified. making call to reinitialize meta-data", "",
                    0, out pbCancel);
                 return DTSValidationStatus.VS_NEEDSNEWMETADATA;
             }
+
+            // Check Output[0]
+            IDTSOutput100 output = ComponentMetaData.OutputCollection[0];
 
             // check all required paramters
             if (!AreAllPropertiesValid())
@@ -239,14 +239,14 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 			}
 
 			_nrOfDaysToLoopOver = ((string)(ComponentMetaData.CustomPropertyCollection["nrOfDaysToLoopOver"].Value));
-			if (string.IsNullOrEmpty(_Mesures))
+			if (string.IsNullOrEmpty(_nrOfDaysToLoopOver))
 			{
 				ComponentMetaData.FireWarning(0, ComponentMetaData.Name, "Number of days to loop over not configured.", "", 0);
 				return false;
 			}
 
 			_MaxRows = ((string)(ComponentMetaData.CustomPropertyCollection["MaxRows"].Value));
-			if (string.IsNullOrEmpty(_Mesures))
+			if (string.IsNullOrEmpty(_MaxRows))
 			{
 				ComponentMetaData.FireWarning(0, ComponentMetaData.Name, "MaxRows not configured.", "", 0);
 				return false;
@@ -267,6 +267,14 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 				return false;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// The inner object of the connection manager on the component's runtime connection.
+		/// </summary>
+		public object GetConnectionManager()
+		{
+			return DtsConvert.ToConnectionManager(ComponentMetaData.RuntimeConnectionCollection[0].ConnectionManager).InnerObject;
 		}
 
 		/// <summary>
@@ -690,8 +698,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 						if (rows == null)
 						{
 							ComponentMetaData.FireInformation(0, ComponentMetaData.Name, "0 Rows Returned.", "", 0, ref fireAgain);
-							// A page with no rows array leaves PrimeOutput at once. Any remaining
-							// queries are not run.
+							// A page with no rows array ends the rowset and leaves PrimeOutput at
+							// once. Any remaining queries are not run.
+							buffer.SetEndOfRowset();
 							return;
 						}
 						foreach (JArray row in rows)
@@ -906,7 +915,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 					}
 					ComponentMetaData.FireError(99, ComponentMetaData.Name, "General Exception RowProcessing: " + exRow.Message + " URL:" + currentRetrieval.RequestURL + exRow.StackTrace, string.Empty, 0, out bCancel);
 					SendDone(GaTracker, startTime, "PrimeOutput Complete Error", FinalRows, totalRequests);
-					throw new Exception("General Exception: " + exRow.Message + " URL:" + query);
+					throw new Exception("General Exception: " + exRow.Message + " URL:" + query.MainQuery);
 				}
 			}  //each query
 
@@ -930,7 +939,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 		{
 			TimeSpan ts = DateTime.UtcNow - StartTime;
 			int ElapsedTime = (int)ts.TotalMilliseconds;
-			GaTracker.ScreenView("PrimeOutput Complete", totalRowsReturnedFromGoogle, TotalRequests);
+			GaTracker.ScreenView(screenName, totalRowsReturnedFromGoogle, TotalRequests);
 			GaTracker.sendEvent("Execution", "PrimeOutput", string.Format("Complete Requests: {0}", TotalRequests.ToString()), totalRowsReturnedFromGoogle.ToString());
 			GaTracker.UserTimeing("Execution", "PrimeOutput", "Complete", ElapsedTime.ToString());
 			DebugLog.log(MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name, "Total Rows: " + totalRowsReturnedFromGoogle.ToString());

@@ -47,7 +47,7 @@ namespace DtsHost
 			PipelineComponent component = (PipelineComponent)Activator.CreateInstance(Package.LoadType(el.GetAttribute("type")));
 			component.BufferManager = BufferManager;
 			component.VariableDispenser = new Microsoft.SqlServer.Dts.Runtime.VariableDispenser(package.Variables);
-			IDTSComponentMetaData100 md = new IDTSComponentMetaData100(ids) { Name = el.GetAttribute("name"), Events = package.Events };
+			IDTSComponentMetaData100 md = new IDTSComponentMetaData100(ids) { Name = el.GetAttribute("name"), Events = package.Events, Component = component };
 			component.ComponentMetaData = md;
 			XmlElement saved = (XmlElement)el.SelectSingleNode("metadata");
 			if (saved == null)

@@ -242,6 +242,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 
 	public interface CManagedComponentWrapper : IDTSDesigntimeComponent100
 	{
+		void ReinitializeMetaData();
 	}
 
 	class ManagedComponentWrapper : CManagedComponentWrapper
@@ -255,6 +256,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 			property.Value = propertyValue;
 			return property;
 		}
+
+		public void ReinitializeMetaData() { metaData.Component.ReinitializeMetaData(); }
 	}
 
 	public class IDTSComponentMetaData100 : DtsObject
@@ -272,6 +275,8 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 		}
 
 		public string ComponentClassID { get; set; }
+		/// <summary>The component this metadata belongs to; set by the host.</summary>
+		public Microsoft.SqlServer.Dts.Pipeline.PipelineComponent Component { get; set; }
 		public IDTSCustomPropertyCollection100 CustomPropertyCollection { get; private set; }
 		public IDTSOutputCollection100 OutputCollection { get; private set; }
 		public IDTSInputCollection100 InputCollection { get; private set; }

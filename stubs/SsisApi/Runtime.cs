@@ -258,6 +258,10 @@ namespace Microsoft.SqlServer.Dts.Runtime.Design
 		Connections GetConnections();
 	}
 
+	public interface IDtsVariableService
+	{
+	}
+
 	public class ConnectionManagerUIArgs
 	{
 	}
