@@ -58,6 +58,17 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void RunReadsTheSameRowsFromAnXlsWorkbook()
+		{
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("excel.xml", new StringWriter(), out sqlServer);
+			((XmlElement)package.Find("Excel").SelectSingleNode("metadata/property[@name='FileName']")).InnerText = Samples.Path("customers.xls");
+			DataFlow flow = new DataFlow(package, (XmlElement)package.Find("Excel").ParentNode);
+			Assert.True(flow.Run());
+			Assert.Contains("Fabrikam  | NULL   | 980     | 2020-07-15 00:00:00 | False", flow.Table());
+		}
+
+		[Fact]
 		public void ComponentIsASourceAndAMissingFileBreaksValidation()
 		{
 			StringWriter output = new StringWriter();
