@@ -42,7 +42,7 @@ namespace MELMETIX.Tests
 				Assert.Equal("GoogleAnalytics", Ui.Get<ComboBox>(form, "cbxConnection").Text);
 				TreeView tree = Ui.Get<TreeView>(form, "treeFields");
 				Tick(tree, "Date", "Country");
-				Assert.Contains("at least one dimension and one metric", Ui.Click(form, "btnOk_Click").Single());
+				Assert.Contains("A request must supply at least one metric.", Ui.Click(form, "btnOk_Click").Single());
 				Tick(tree, "Date", "Country", "Sessions", "Pageviews");
 				Ui.Get<TextBox>(form, "txtStartDate").Text = "2024-01-05";
 				Ui.Get<TextBox>(form, "txtEndDate").Text = "2024-01-06";

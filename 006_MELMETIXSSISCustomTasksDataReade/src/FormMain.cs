@@ -116,10 +116,6 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 			{
 				error = "Start and end date must be a date (yyyy-MM-dd) or a DateTime variable.";
 			}
-			else if (template.Dimensions.Count == 0 || template.Mesures.Count == 0)
-			{
-				error = "Please select at least one dimension and one metric.";
-			}
 			else if (!valid.isValid)
 			{
 				error = valid.Message.ToString();
