@@ -32,30 +32,17 @@ namespace MELMETIX.Tests
 			return google;
 		}
 
-		/// <summary>A copy of a sample package beside it, with its events and a fresh SQL Server stand-in written to output.</summary>
+		/// <summary>A temporary copy of a sample package, pointed at a fresh SQL Server stand-in and the samples folder, with its events written to output.</summary>
 		public static Package Load(string name, StringWriter output, out SqlServerStandIn sqlServer)
 		{
-			string file = Path(System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetRandomFileName()) + ".test.xml");
-			File.Copy(Path(name), file, true);
-			Package package = new Package(file);
-			File.Delete(file);
-			sqlServer = new SqlServerStandIn(Servers.Setting(package, "SqlServerSchemaFile"), null) { Out = output };
+			sqlServer = new SqlServerStandIn(Servers.Setting(new Package(Path(name)), "SqlServerSchemaFile"), null) { Out = output };
 			sqlServer.Start(0);
 			string samples = System.IO.Path.GetDirectoryName(Path(name)) + "/";
-			package.Doc.LoadXml(package.Doc.OuterXml.Replace("127.0.0.1,14330", "127.0.0.1," + sqlServer.Port).Replace(">samples/", ">" + samples).Replace("=samples/", "=" + samples));
-			package = Reload(package);
+			string file = System.IO.Path.GetTempFileName();
+			File.WriteAllText(file, File.ReadAllText(Path(name)).Replace("127.0.0.1,14330", "127.0.0.1," + sqlServer.Port).Replace(">samples/", ">" + samples).Replace("=samples/", "=" + samples));
+			Package package = new Package(file);
 			package.Events.Out = output;
 			return package;
-		}
-
-		static Package Reload(Package package)
-		{
-			string file = Path(System.IO.Path.GetRandomFileName() + ".test.xml");
-			package.Doc.Save(file);
-			Package reloaded = new Package(file);
-			File.Delete(file);
-			reloaded.FileName = System.IO.Path.GetTempFileName();
-			return reloaded;
 		}
 	}
 }

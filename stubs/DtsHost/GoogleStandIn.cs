@@ -31,12 +31,15 @@ namespace DtsHost
 			refreshTokens = new HashSet<string>(data["refreshTokens"].Select(t => (string)t));
 		}
 
+		/// <summary>Listens on the port; 0 picks a free one (HttpListener cannot).</summary>
 		public void Start(int port)
 		{
 			if (port == 0)
 			{
-				TcpListenerPort probe = new TcpListenerPort();
-				port = probe.Port;
+				System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
 			}
 			Port = port;
 			listener = new HttpListener();
@@ -54,18 +57,6 @@ namespace DtsHost
 		}
 
 		public void Stop() { listener.Close(); }
-
-		class TcpListenerPort
-		{
-			public readonly int Port;
-			public TcpListenerPort()
-			{
-				System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-				l.Start();
-				Port = ((IPEndPoint)l.LocalEndpoint).Port;
-				l.Stop();
-			}
-		}
 
 		/// <summary>Sends Google's https addresses to this stand-in (WebRequest prefix registration).</summary>
 		public void Redirect()

@@ -111,7 +111,7 @@ namespace DtsHost
 			string named = "[@name='" + name.Replace("'", "") + "']";
 			XmlElement el = (XmlElement)(Doc.DocumentElement.SelectSingleNode("//*[self::task or self::component]" + named) ?? Doc.DocumentElement.SelectSingleNode("connection" + named));
 			if (el == null)
-				throw new ArgumentException("No task or component named " + name);
+				throw new ArgumentException("No task, component or connection named " + name);
 			return el;
 		}
 

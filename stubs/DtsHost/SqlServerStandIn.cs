@@ -91,7 +91,7 @@ namespace DtsHost
 							Done(w, 0xFD, 0, 0);
 						else if (type == 0x06)
 							Done(w, 0xFD, 0x20, 0);
-						Send(stream, type == 0x12 ? (byte)0x04 : (byte)0x04, reply.ToArray());
+						Send(stream, 0x04, reply.ToArray());
 					}
 				}
 				catch (IOException) { }
@@ -390,11 +390,17 @@ namespace DtsHost
 				}
 				else
 				{
+					bool changed = false;
 					foreach (Match m in Regex.Matches(sql, @"\bdrop\s+table\s+((?:[\[""]?[^\s\[\]"".(]+[\]""]?\.)*)[\[""]?([^\]""(]+?)[\]""]?\s*(;|$)", RegexOptions.IgnoreCase | RegexOptions.Multiline))
-						tables.Remove(m.Groups[2].Value);
+						changed |= tables.Remove(m.Groups[2].Value);
 					foreach (Match m in Regex.Matches(sql, @"\bcreate\s+table\s+((?:[\[""]?[^\s\[\]"".(]+[\]""]?\.)*)[\[""]?([^\]""(]+?)[\]""]?\s*\(", RegexOptions.IgnoreCase))
+					{
 						tables[m.Groups[2].Value.Trim()] = ParseColumns(sql, m.Index + m.Length);
-					Save();
+						changed = true;
+					}
+					// The kept catalogue is written only when a statement changed it.
+					if (changed)
+						Save();
 				}
 			}
 			if (names != null)

@@ -104,7 +104,6 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 		public object Value { get; set; }
 		public DTSCustomPropertyExpressionType ExpressionType { get; set; }
 		public string TypeConverter { get; set; }
-		public string UITypeEditor { get; set; }
 	}
 
 	public class IDTSRuntimeConnection100 : DtsObject
@@ -159,7 +158,6 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 		public IDTSExternalMetadataColumnCollection100 ExternalMetadataColumnCollection { get { return external ?? (external = new IDTSExternalMetadataColumnCollection100(Ids)); } }
 		public int SynchronousInputID { get; set; }
 		public int ExclusionGroup { get; set; }
-		public bool IsErrorOut { get; set; }
 		/// <summary>The input whose rows this synchronous output passes on; set by the host.</summary>
 		public IDTSInput100 SynchronousInput { get; set; }
 		/// <summary>The buffer that carries this output's rows: its own, or its synchronous input's.</summary>
@@ -274,7 +272,6 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 			RuntimeConnectionCollection = new IDTSRuntimeConnectionCollection100(ids);
 		}
 
-		public string ComponentClassID { get; set; }
 		/// <summary>The component this metadata belongs to; set by the host.</summary>
 		public Microsoft.SqlServer.Dts.Pipeline.PipelineComponent Component { get; set; }
 		public IDTSCustomPropertyCollection100 CustomPropertyCollection { get; private set; }
@@ -357,7 +354,6 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 		public PipelineBuffer(int columnCount) { this.columnCount = columnCount; }
 
 		public bool EndOfRowset { get; private set; }
-		public int ColumnCount { get { return columnCount; } }
 		public int RowCount { get { return Rows.Count; } }
 
 		public void AddRow()
@@ -389,22 +385,16 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 		public void SetNull(int columnIndex) { this[columnIndex] = null; }
 		public void SetString(int columnIndex, string value) { this[columnIndex] = value; }
 		public void SetBoolean(int columnIndex, bool value) { this[columnIndex] = value; }
-		public void SetByte(int columnIndex, byte value) { this[columnIndex] = value; }
-		public void SetSByte(int columnIndex, sbyte value) { this[columnIndex] = value; }
 		public void SetInt16(int columnIndex, short value) { this[columnIndex] = value; }
 		public void SetInt32(int columnIndex, int value) { this[columnIndex] = value; }
 		public void SetInt64(int columnIndex, long value) { this[columnIndex] = value; }
 		public void SetUInt16(int columnIndex, ushort value) { this[columnIndex] = value; }
 		public void SetUInt32(int columnIndex, uint value) { this[columnIndex] = value; }
 		public void SetUInt64(int columnIndex, ulong value) { this[columnIndex] = value; }
-		public void SetSingle(int columnIndex, float value) { this[columnIndex] = value; }
 		public void SetDouble(int columnIndex, double value) { this[columnIndex] = value; }
 		public void SetDecimal(int columnIndex, decimal value) { this[columnIndex] = value; }
 		public void SetDateTime(int columnIndex, DateTime value) { this[columnIndex] = value; }
-		public void SetGuid(int columnIndex, Guid value) { this[columnIndex] = value; }
 		public string GetString(int columnIndex) { return Convert.ToString(this[columnIndex]); }
-		public int GetInt32(int columnIndex) { return Convert.ToInt32(this[columnIndex]); }
-		public DateTime GetDateTime(int columnIndex) { return Convert.ToDateTime(this[columnIndex]); }
 	}
 
 	public class PipelineComponent

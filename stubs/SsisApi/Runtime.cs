@@ -162,7 +162,6 @@ namespace Microsoft.SqlServer.Dts.Runtime
 		readonly List<ConnectionManager> list = new List<ConnectionManager>();
 
 		public void Add(ConnectionManager cm) { list.Add(cm); }
-		public int Count { get { return list.Count; } }
 
 		/// <summary>By position, name or ID.</summary>
 		public ConnectionManager this[object index]
@@ -310,7 +309,6 @@ namespace Microsoft.SqlServer.Dts.Runtime
 	{
 		readonly List<Variable> list = new List<Variable>();
 		public void Add(Variable variable) { list.Add(variable); }
-		public int Count { get { return list.Count; } }
 		public VariableEnumerator GetEnumerator() { return new VariableEnumerator(list); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
