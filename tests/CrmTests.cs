@@ -53,6 +53,30 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void ANewComponentsEditorOpensAndOkSavesWhatWasChosen()
+		{
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("crm.xml", new StringWriter(), out sqlServer);
+			package.Find("CRM").RemoveChild(package.Find("CRM").SelectSingleNode("metadata"));
+			DataFlow flow = new DataFlow(package, (XmlElement)package.Find("CRM").ParentNode);
+			Assert.True(Ui.Edit<SQLEditorUIForm>(() => flow.Edit(0), form =>
+			{
+				Ui.Get<ComboBox>(form, "comboBoxConnectionManager2").SelectedIndex = 0;
+				Assert.Empty(Ui.Click(form, "buttonConnect_Click"));
+				Ui.Get<ComboBox>(form, "comboBoxEntity").SelectedIndex = 0;
+				TreeView attributes = Ui.Get<TreeView>(form, "treeViewAttributes");
+				attributes.Nodes[0].Checked = attributes.Nodes[1].Checked = true;
+				Ui.Get<TextBox>(form, "textBoxBatchSize").Text = "2";
+				Assert.Empty(Ui.Click(form, "ButtonOK_Click"));
+			}));
+			flow = new DataFlow(package, (XmlElement)package.Find("CRM").ParentNode);
+			Assert.True(flow.Run());
+			Assert.Equal(new[] { "name", "address1_city" }, flow.ResultColumns);
+			Assert.Equal(7, flow.Result.RowCount);
+			Assert.Equal("2", package.Find("CRM").SelectSingleNode("metadata/property[@name='BatchSize']").InnerText);
+		}
+
+		[Fact]
 		public void RunReadsEveryPageOfTheMatchingRecords()
 		{
 			Package package;

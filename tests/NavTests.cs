@@ -45,6 +45,36 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void ANewComponentsEditorOpensAndAPickedVariableReachesParameterMapping()
+		{
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("nav.xml", new StringWriter(), out sqlServer);
+			package.Find("NAV").RemoveChild(package.Find("NAV").SelectSingleNode("metadata"));
+			DataFlow flow = new DataFlow(package, (XmlElement)package.Find("NAV").ParentNode);
+			Assert.True(Ui.Edit<SQLEditorUIForm>(() => flow.Edit(0), form =>
+			{
+				Ui.Get<ComboBox>(form, "comboBoxConnectionMgr").SelectedIndex = 0;
+				form.TextBoxSqlCommand.Text = "select \"No_\", \"Name\" from \"CRONUS$Customer\" where \"Country Code\" = ?";
+				// Picked as a user does: the cell's drop-down, then the choice is committed.
+				DataGridView parameters = Ui.Get<DataGridView>(form, "grdParameters");
+				parameters.CurrentCell = parameters.Rows[0].Cells[1];
+				parameters.BeginEdit(false);
+				ComboBox variable = (ComboBox)parameters.EditingControl;
+				Assert.Equal(new[] { "User::Country", "User::ModifiedSince" }, variable.Items.Cast<object>().Select(v => variable.GetItemText(v)));
+				variable.SelectedIndex = 0;
+				parameters.EndEdit();
+				Assert.Equal("User::Country", parameters.Rows[0].Cells[1].FormattedValue);
+				Assert.Empty(Ui.Click(form, "ButtonPreview_Click"));
+				Assert.Contains("= 'DE'", form.TextBoxPreviewSqlCommand.Text);
+				Assert.Empty(Ui.Click(form, "ButtonOK_Click"));
+			}));
+			Assert.Equal("\"Parameter0\",{7589DAA6-074C-5887-F16E-D73E5D454CB8};", package.Find("NAV").SelectSingleNode("metadata/property[@name='ParameterMapping']").InnerText);
+			flow = new DataFlow(package, (XmlElement)package.Find("NAV").ParentNode);
+			Assert.True(flow.Run());
+			Assert.Equal(new[] { "20000", "30000", "40000" }, flow.Result.Rows.Select(r => (string)r[0]));
+		}
+
+		[Fact]
 		public void RunPutsTheVariablesInForTheParametersAndReadsTheRows()
 		{
 			Package package;

@@ -49,6 +49,35 @@ namespace MELMETIX.Tests
 			return shown;
 		}
 
+		/// <summary>Opens an editor as the host does (open shows it as a dialog); once a form of type T shows, runs the user's steps on it.</summary>
+		public static bool Edit<T>(Func<bool> open, Action<T> steps) where T : Form
+		{
+			Exception failed = null;
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+				if (form == null)
+					return;
+				timer.Stop();
+				try
+				{
+					steps(form);
+				}
+				catch (Exception ex)
+				{
+					failed = ex;
+					form.Close();
+				}
+			};
+			timer.Start();
+			bool ok = open();
+			timer.Stop();
+			if (failed != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
+			return ok;
+		}
+
 		public static T Get<T>(object form, string field)
 		{
 			return (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(form);

@@ -108,7 +108,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 
 	public class IDTSRuntimeConnection100 : DtsObject
 	{
-		public string ConnectionManagerID { get; set; }
+		public string ConnectionManagerID { get; set; } = "";
 		/// <summary>The package's connection manager, set by the host from ConnectionManagerID.</summary>
 		public object ConnectionManager { get; set; }
 	}

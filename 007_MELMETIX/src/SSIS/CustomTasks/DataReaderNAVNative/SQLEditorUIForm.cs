@@ -476,6 +476,26 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
             }
         }
 
+        // Mono's combo cell ignores DisplayMember and ValueMember: it lists and stores the shown
+        // text. These three handlers show the QualifiedName and store the ID, as .NET does.
+        private void grdParameters_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            ((ComboBox)e.Control).DisplayMember = "QualifiedName";
+        }
+
+        private void grdParameters_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            if (e.ColumnIndex == 1 && e.Value != null && readerData.VariableExists(e.Value.ToString()))
+                e.Value = readerData.GetVariable(e.Value.ToString()).QualifiedName;
+        }
+
+        private void grdParameters_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            foreach (Variable thisVar in variables)
+                if (e.ColumnIndex == 1 && thisVar.QualifiedName.Equals(grdParameters.Rows[e.RowIndex].Cells[1].Value))
+                    grdParameters.Rows[e.RowIndex].Cells[1].Value = thisVar.ID;
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)
@@ -698,6 +718,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
             this.grdParameters.Size = new System.Drawing.Size(231, 182);
             this.grdParameters.TabIndex = 16;
             this.grdParameters.CurrentCellDirtyStateChanged += new System.EventHandler(this.grdParameters_CurrentCellDirtyStateChanged);
+            this.grdParameters.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.grdParameters_EditingControlShowing);
+            this.grdParameters.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.grdParameters_CellFormatting);
+            this.grdParameters.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.grdParameters_CellValueChanged);
             // 
             // TextBoxPreviewSqlCommand
             // 
