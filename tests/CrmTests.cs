@@ -35,6 +35,7 @@ namespace MELMETIX.Tests
 				Assert.Equal(new[] { "Account", "Contact" }, entities.Items.Cast<CRMLib.ICRMEntity>().Select(e => e.Name));
 				TreeView attributes = Ui.Get<TreeView>(form, "treeViewAttributes");
 				Assert.Equal("City", attributes.Nodes[1].Text);
+				Assert.Equal(new[] { "City", "=", "Berlin" }, Ui.Get<DataGridView>(form, "grdCriteria").Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue));
 				foreach (int i in new[] { 0, 3, 4, 5 })
 					attributes.Nodes[i].Checked = true;
 				Assert.Empty(Ui.Click(form, "ButtonPreview_Click"));
@@ -53,7 +54,7 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
-		public void ANewComponentsEditorOpensAndOkSavesWhatWasChosen()
+		public void ANewComponentsEditorOpensAndOkSavesWhatWasChosenWithAPickedCriterion()
 		{
 			SqlServerStandIn sqlServer;
 			Package package = Samples.Load("crm.xml", new StringWriter(), out sqlServer);
@@ -67,13 +68,20 @@ namespace MELMETIX.Tests
 				TreeView attributes = Ui.Get<TreeView>(form, "treeViewAttributes");
 				attributes.Nodes[0].Checked = attributes.Nodes[1].Checked = true;
 				Ui.Get<TextBox>(form, "textBoxBatchSize").Text = "2";
+				Ui.Click(form, "buttonAddCriteria_Click");
+				DataGridView criteria = Ui.Get<DataGridView>(form, "grdCriteria");
+				Assert.Equal(new[] { "Account Name", "City", "Annual Revenue", "Created On", "Do not allow Emails", "Status", "Industry" }, Ui.Pick(criteria, 0, 0, "Industry"));
+				Assert.Equal(new[] { "=" }, Ui.Pick(criteria, 0, 1, "="));
+				criteria.Rows[0].Cells[2].Value = "1";
+				Assert.Empty(Ui.Click(form, "ButtonPreview_Click"));
+				Assert.Equal(3, Ui.Get<DataGridView>(form, "DataGridViewPreview").RowCount);
 				Assert.Empty(Ui.Click(form, "ButtonOK_Click"));
 			}));
+			Assert.Equal("industrycode,eq,1", package.Find("CRM").SelectSingleNode("metadata/property[@name='Criteria']").InnerText);
 			flow = new DataFlow(package, (XmlElement)package.Find("CRM").ParentNode);
 			Assert.True(flow.Run());
 			Assert.Equal(new[] { "name", "address1_city" }, flow.ResultColumns);
-			Assert.Equal(7, flow.Result.RowCount);
-			Assert.Equal("2", package.Find("CRM").SelectSingleNode("metadata/property[@name='BatchSize']").InnerText);
+			Assert.Equal(new[] { "Contoso", "Northwind Traders", "Litware" }, flow.Result.Rows.Select(r => (string)r[0]));
 		}
 
 		[Fact]

@@ -55,14 +55,8 @@ namespace MELMETIX.Tests
 			{
 				Ui.Get<ComboBox>(form, "comboBoxConnectionMgr").SelectedIndex = 0;
 				form.TextBoxSqlCommand.Text = "select \"No_\", \"Name\" from \"CRONUS$Customer\" where \"Country Code\" = ?";
-				// Picked as a user does: the cell's drop-down, then the choice is committed.
 				DataGridView parameters = Ui.Get<DataGridView>(form, "grdParameters");
-				parameters.CurrentCell = parameters.Rows[0].Cells[1];
-				parameters.BeginEdit(false);
-				ComboBox variable = (ComboBox)parameters.EditingControl;
-				Assert.Equal(new[] { "User::Country", "User::ModifiedSince" }, variable.Items.Cast<object>().Select(v => variable.GetItemText(v)));
-				variable.SelectedIndex = 0;
-				parameters.EndEdit();
+				Assert.Equal(new[] { "User::Country", "User::ModifiedSince" }, Ui.Pick(parameters, 0, 1, "User::Country"));
 				Assert.Equal("User::Country", parameters.Rows[0].Cells[1].FormattedValue);
 				Assert.Empty(Ui.Click(form, "ButtonPreview_Click"));
 				Assert.Contains("= 'DE'", form.TextBoxPreviewSqlCommand.Text);

@@ -78,6 +78,18 @@ namespace MELMETIX.Tests
 			return ok;
 		}
 
+		/// <summary>Picks an entry of a grid's combo cell as a user does (its drop-down, then the choice is committed); returns the entries the drop-down showed.</summary>
+		public static List<string> Pick(DataGridView grid, int row, int column, string shown)
+		{
+			grid.CurrentCell = grid.Rows[row].Cells[column];
+			grid.BeginEdit(false);
+			ComboBox combo = (ComboBox)grid.EditingControl;
+			List<string> entries = combo.Items.Cast<object>().Select(i => combo.GetItemText(i)).ToList();
+			combo.SelectedIndex = entries.IndexOf(shown);
+			grid.EndEdit();
+			return entries;
+		}
+
 		public static T Get<T>(object form, string field)
 		{
 			return (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(form);

@@ -187,6 +187,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
             this.grdCriteria.Size = new System.Drawing.Size(231, 134);
             this.grdCriteria.TabIndex = 16;
             this.grdCriteria.CurrentCellDirtyStateChanged += new System.EventHandler(this.grdParameters_CurrentCellDirtyStateChanged);
+            this.grdCriteria.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.grdCriteria_EditingControlShowing);
+            this.grdCriteria.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.grdCriteria_CellFormatting);
+            this.grdCriteria.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.grdCriteria_CellValueChanged);
             // 
             // clmAttribute
             // 

@@ -783,6 +783,52 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
             }
         }
 
+        // Mono's combo cells ignore DisplayMember and ValueMember: they list, show and store the
+        // shown text. These handlers show the display member and store the value member, as .NET
+        // does.
+        private static object ComboMember(DataGridViewComboBoxCell cell, object value, bool toDisplay)
+        {
+            foreach (object item in (System.Collections.IEnumerable)cell.DataSource ?? cell.Items)
+            {
+                object display = item.GetType().GetProperty(cell.DisplayMember).GetValue(item, null);
+                object stored = item.GetType().GetProperty(cell.ValueMember).GetValue(item, null);
+                if (Equals(toDisplay ? stored : display, value))
+                {
+                    return toDisplay ? display : stored;
+                }
+            }
+            return null;
+        }
+
+        private void grdCriteria_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            DataGridViewComboBoxCell cell = grdCriteria.CurrentCell as DataGridViewComboBoxCell;
+            if (cell != null)
+            {
+                ComboBox combo = (ComboBox)e.Control;
+                combo.DisplayMember = cell.DisplayMember;
+                combo.SelectedIndex = combo.FindStringExact((string)ComboMember(cell, cell.Value, true));
+            }
+        }
+
+        private void grdCriteria_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            DataGridViewComboBoxCell cell = grdCriteria.Rows[e.RowIndex].Cells[e.ColumnIndex] as DataGridViewComboBoxCell;
+            if (cell != null && ComboMember(cell, e.Value, true) != null)
+            {
+                e.Value = ComboMember(cell, e.Value, true);
+            }
+        }
+
+        private void grdCriteria_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            DataGridViewComboBoxCell cell = grdCriteria.Rows[e.RowIndex].Cells[e.ColumnIndex] as DataGridViewComboBoxCell;
+            if (cell != null && ComboMember(cell, cell.Value, false) != null)
+            {
+                cell.Value = ComboMember(cell, cell.Value, false);
+            }
+        }
+
         private void buttonConnect_Click(object sender, EventArgs e)
         {
             //read entities
@@ -824,6 +870,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
             attribBox.ValueMember = "OperatorValue";
             OperatorItem operItem = new OperatorItem("=", "eq");
             attribBox.Items.Add(operItem);
+            // Adding the row may have put it in edit mode before its choices were set.
+            grdCriteria.RefreshEdit();
         }
 
         private void buttonRemoveCriteria_Click(object sender, EventArgs e)
