@@ -71,6 +71,20 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void SelectingAnEnumerationShowsEachValueAboveTheNewRowLine()
+		{
+			Package package = Sample();
+			Assert.False(Ui.Edit<EnumerationForm>(() => package.EditTask(package.Find("Enumeration")), form =>
+			{
+				Ui.Get<ListView>(form, "lstEnumerations").Items[0].Selected = true;
+				DataGridView values = Ui.Get<DataGridView>(form, "grdValues");
+				Assert.Equal(new[] { "1 Open", "2 Shipped", "3 Closed", " " }, values.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value));
+				Assert.Equal(3, values.NewRowIndex);
+				form.Close();
+			}));
+		}
+
+		[Fact]
 		public void SaveAndLoadRoundTripEveryEnumerationTypeAndValue()
 		{
 			EnumerationTask task = new EnumerationTask();

@@ -52,6 +52,19 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void SavedRulesKeepTheirCellsOnceTheEditorIsShownAndOkSavesThemInReverse()
+		{
+			DataFlow flow = Flow(new StringWriter());
+			Assert.True(Ui.Edit<QualityCheckPipelineUIForm>(() => flow.Edit(1), form =>
+			{
+				DataGridView grid = Ui.Get<DataGridView>(form, "columnsDataGridView");
+				Assert.Equal(new[] { "Since NULL", "Revenue NULL", "City NULL, Empty or Whitespace", " " }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value));
+				Assert.Empty(Ui.Click(form, "ButtonOK_Click"));
+			}));
+			Assert.Equal("<qualitycheckpipelinedata><columns><column name=\"Since\" condition=\"Null\" replacevalue=\"1900-01-01\" /><column name=\"Revenue\" condition=\"Null\" replacevalue=\"-1\" /><column name=\"City\" condition=\"NullEmptyOrWhitespace\" replacevalue=\"n/a\" /></columns></qualitycheckpipelinedata>", Rules(flow.Components[1].ComponentMetaData));
+		}
+
+		[Fact]
 		public void RunReplacesNullEmptyAndWhitespaceValuesByTheRules()
 		{
 			DataFlow flow = Flow(new StringWriter());

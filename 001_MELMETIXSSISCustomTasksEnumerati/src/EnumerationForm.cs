@@ -344,6 +344,9 @@ namespace MELMETIX.SSIS.CustomTasks.Enumeration
 				rdoTypeText.Checked = true;
 			}
 
+			// A current cell on the new-row line keeps Mono from adding the line again below the
+			// loaded rows (it blanks the last of them instead).
+			grdValues.CurrentCell = null;
 			grdValues.AllowUserToAddRows = false;
 			grdValues.Rows.Clear();
 			foreach (EnumerationValue valueRow in row.Values)

@@ -248,6 +248,9 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheckPipeline
                     val.Value = item.Value;
                 }
             }
+            // The first inserted row went into edit mode before its lists and values were set;
+            // without a refresh Mono writes the empty edit back into it when the edit ends.
+            columnsDataGridView.RefreshEdit();
             columnsDataGridView.CellValueChanged += new DataGridViewCellEventHandler(columnsDataGridView_CellValueChanged);
         }
 
