@@ -85,7 +85,6 @@ namespace CRMLib
 	{
 		public string LogicalName { get; set; }
 		public string Name { get; set; }
-		public override string ToString() { return Name; }
 	}
 
 	public class CRMAttribute : ICRMAttribute
@@ -94,7 +93,6 @@ namespace CRMLib
 		public string Name { get; set; }
 		public string DisplayName { get; set; }
 		public IDatatype DataType { get; set; }
-		public override string ToString() { return Name; }
 	}
 
 	public class Condition : ICondition
@@ -234,12 +232,12 @@ namespace CRMLib
 			switch (op)
 			{
 				case "eq": case "=": return compared == 0;
-				case "ne": case "!=": return compared != 0;
-				case "gt": case ">": return compared > 0;
-				case "ge": case ">=": return compared >= 0;
-				case "lt": case "<": return compared < 0;
-				case "le": case "<=": return compared <= 0;
-				case "like": case "contains": return value.IndexOf(condition.ColumnValue, StringComparison.OrdinalIgnoreCase) >= 0;
+				case "!=": return compared != 0;
+				case ">": return compared > 0;
+				case ">=": return compared >= 0;
+				case "<": return compared < 0;
+				case "<=": return compared <= 0;
+				case "contains": return value.IndexOf(condition.ColumnValue, StringComparison.OrdinalIgnoreCase) >= 0;
 				case "begins with": return value.StartsWith(condition.ColumnValue, StringComparison.OrdinalIgnoreCase);
 				case "ends with": return value.EndsWith(condition.ColumnValue, StringComparison.OrdinalIgnoreCase);
 			}

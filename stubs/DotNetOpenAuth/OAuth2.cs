@@ -22,7 +22,7 @@ namespace DotNetOpenAuth.Messaging
 
 namespace DotNetOpenAuth.OAuth2
 {
-	public enum ProtocolVersion { V10, V20 }
+	public enum ProtocolVersion { V20 }
 
 	public interface IAuthorizationState
 	{

@@ -56,8 +56,6 @@ namespace DtsHost
 			}) { IsBackground = true }.Start();
 		}
 
-		public void Stop() { listener.Close(); }
-
 		/// <summary>Sends Google's https addresses to this stand-in (WebRequest prefix registration).</summary>
 		public void Redirect()
 		{
@@ -179,6 +177,17 @@ namespace DtsHost
 			DateTime end = DateTime.ParseExact(q["end-date"], "yyyy-MM-dd", CultureInfo.InvariantCulture);
 			string[] dimensions = (q["dimensions"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			string[] metrics = (q["metrics"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+			// Refused as Google refuses them: no metric, too many, or ones the data does not hold.
+			if (metrics.Length == 0)
+				return Error(status = 400, "required", "Required parameter: metrics");
+			if (dimensions.Length > 7 || metrics.Length > 10)
+				return Error(status = 400, "badRequest", "Requested too many " + (dimensions.Length > 7 ? "dimensions." : "metrics."));
+			string[] unknown = dimensions.Where(d => d != "ga:date" && !data["rows"].Any(r => r["dimensions"][d] != null)).ToArray();
+			if (unknown.Length > 0)
+				return Error(status = 400, "badRequest", "Unknown dimension(s): " + string.Join(", ", unknown));
+			unknown = metrics.Where(m => !data["rows"].Any(r => r["metrics"][m] != null)).ToArray();
+			if (unknown.Length > 0)
+				return Error(status = 400, "badRequest", "Unknown metric(s): " + string.Join(", ", unknown));
 			int startIndex = int.Parse(q["start-index"] ?? "1");
 			int maxResults = int.Parse(string.IsNullOrEmpty(q["max-results"]) ? "1000" : q["max-results"]);
 			Func<JToken, string, string> dim = (r, d) => d == "ga:date" ? ((string)r["date"]).Replace("-", "") : (string)r["dimensions"][d] ?? "(not set)";

@@ -1,6 +1,5 @@
 // Host stand-in: does what the SSIS designer (edit) and runtime (run) do with the parts, and no more.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -16,8 +15,6 @@ namespace DtsHost
 	{
 		public TextWriter Out = Console.Out;
 		public int Errors;
-
-		public bool Enabled { get { return false; } }
 
 		public bool FireError(int errorCode, string subComponent, string description, string helpFile, int helpContext)
 		{

@@ -1,6 +1,5 @@
-// Starts the server stand-ins in-process on the loopback ports named in the host's settings
-// (App.config), which a package's <setting name="…" value="…"/> elements may override.
-using System.Collections.Generic;
+// Host stand-in: starts the server stand-ins in-process on the loopback ports named in the host's
+// settings (App.config), which a package's <setting name="…" value="…"/> elements may override.
 using System.Configuration;
 using System.IO;
 using System.Xml;

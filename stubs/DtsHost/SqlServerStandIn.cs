@@ -230,63 +230,26 @@ namespace DtsHost
 			Execute(w, sql, parameters, database, true);
 		}
 
+		/// <summary>A parameter value of the types the parts bind: int (INTN) and nvarchar (up to max).</summary>
 		static object ReadValue(BinaryReader r)
 		{
-			byte type = r.ReadByte();
-			switch (type)
+			if (r.ReadByte() == 0x26)
 			{
-				case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
-					r.ReadByte();
-					return Decode(type, r.ReadBytes(r.ReadByte()), 0);
-				case 0x28:
-					return Decode(type, r.ReadBytes(r.ReadByte()), 0);
-				case 0x29: case 0x2A: case 0x2B:
-					{
-						byte scale = r.ReadByte();
-						return Decode(type, r.ReadBytes(r.ReadByte()), scale);
-					}
-				case 0x6A: case 0x6C:
-					{
-						r.ReadByte(); r.ReadByte();
-						byte scale = r.ReadByte();
-						return Decode(type, r.ReadBytes(r.ReadByte()), scale);
-					}
-				case 0x30: return (int)r.ReadByte();
-				case 0x32: return r.ReadByte() != 0;
-				case 0x34: return (int)r.ReadInt16();
-				case 0x38: return r.ReadInt32();
-				case 0x7F: return r.ReadInt64();
-				case 0x3E: return r.ReadDouble();
-				case 0x1F: return null;
-				case 0xF1:
-					if (r.ReadByte() == 1)
-					{
-						r.ReadBytes(r.ReadByte() * 2); r.ReadBytes(r.ReadByte() * 2); r.ReadBytes(r.ReadUInt16() * 2);
-					}
-					return Text(ReadPlp(r), true);
-				default:
-					{
-						bool unicode = type == 0xE7 || type == 0xEF || type == 0x63;
-						bool text = unicode || type == 0xA7 || type == 0xAF;
-						ushort max = r.ReadUInt16();
-						if (text)
-							r.ReadBytes(5);
-						byte[] data;
-						if (max == 0xFFFF)
-							data = ReadPlp(r);
-						else
-						{
-							ushort length = r.ReadUInt16();
-							data = length == 0xFFFF ? null : r.ReadBytes(length);
-						}
-						return text ? Text(data, unicode) : data;
-					}
+				r.ReadByte();
+				byte[] b = r.ReadBytes(r.ReadByte());
+				return b.Length == 0 ? null : (object)BitConverter.ToInt32(b, 0);
 			}
-		}
-
-		static string Text(byte[] data, bool unicode)
-		{
-			return data == null ? null : (unicode ? Encoding.Unicode : Encoding.GetEncoding(1252)).GetString(data);
+			ushort max = r.ReadUInt16();
+			r.ReadBytes(5);
+			byte[] data;
+			if (max == 0xFFFF)
+				data = ReadPlp(r);
+			else
+			{
+				ushort length = r.ReadUInt16();
+				data = length == 0xFFFF ? null : r.ReadBytes(length);
+			}
+			return data == null ? null : Encoding.Unicode.GetString(data);
 		}
 
 		static byte[] ReadPlp(BinaryReader r)
@@ -299,56 +262,9 @@ namespace DtsHost
 			return data.ToArray();
 		}
 
-		static object Decode(byte type, byte[] b, int scale)
-		{
-			if (b.Length == 0)
-				return null;
-			switch (type)
-			{
-				case 0x26: return b.Length == 8 ? BitConverter.ToInt64(b, 0) : b.Length == 4 ? BitConverter.ToInt32(b, 0) : b.Length == 2 ? BitConverter.ToInt16(b, 0) : (object)b[0];
-				case 0x68: return b[0] != 0;
-				case 0x6D: return b.Length == 8 ? BitConverter.ToDouble(b, 0) : BitConverter.ToSingle(b, 0);
-				case 0x6E: return b.Length == 8 ? (((long)BitConverter.ToInt32(b, 0) << 32) | BitConverter.ToUInt32(b, 4)) / 10000m : BitConverter.ToInt32(b, 0) / 10000m;
-				case 0x6F: return b.Length == 8 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b, 0)).AddMilliseconds(BitConverter.ToUInt32(b, 4) * 10 / 3.0) : new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2));
-				case 0x24: return new Guid(b);
-				case 0x28: return Date(b, 0);
-				case 0x2A: return Date(b, b.Length - 3).AddTicks(Time(b, b.Length - 3, scale));
-				case 0x29: return new TimeSpan(Time(b, b.Length, scale));
-				case 0x6A: case 0x6C:
-					{
-						decimal v = 0;
-						for (int i = b.Length - 1; i >= 1; i--)
-							v = v * 256 + b[i];
-						for (int i = 0; i < scale; i++)
-							v /= 10;
-						return b[0] == 1 ? v : -v;
-					}
-			}
-			return BitConverter.ToString(b);
-		}
-
-		static DateTime Date(byte[] b, int at)
-		{
-			return new DateTime(1, 1, 1).AddDays(b[at] | (b[at + 1] << 8) | (b[at + 2] << 16));
-		}
-
-		static long Time(byte[] b, int length, int scale)
-		{
-			long v = 0;
-			for (int i = length - 1; i >= 0; i--)
-				v = v * 256 + b[i];
-			for (int i = scale; i < 7; i++)
-				v *= 10;
-			return v;
-		}
-
 		static string Show(object value)
 		{
-			if (value == null)
-				return "NULL";
-			if (value is DateTime)
-				return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
-			return Convert.ToString(value, CultureInfo.InvariantCulture);
+			return value == null ? "NULL" : Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 
 		void Execute(BinaryWriter w, string sql, Dictionary<string, object> parameters, string database, bool rpc)

@@ -21,7 +21,7 @@ namespace Microsoft.SqlServer.Dts.Runtime.Wrapper
 
 namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 {
-	public enum DTSValidationStatus { VS_ISVALID, VS_ISBROKEN, VS_NEEDSNEWMETADATA, VS_ISCORRUPT }
+	public enum DTSValidationStatus { VS_ISVALID, VS_ISBROKEN, VS_NEEDSNEWMETADATA }
 
 	public enum DTSCustomPropertyExpressionType { CPET_NONE, CPET_NOTIFY }
 
@@ -37,7 +37,6 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 		internal IdSource Ids;
 		public int ID { get; set; }
 		public string Name { get; set; } = "";
-		public string Description { get; set; } = "";
 		public string IdentificationString { get { return Name; } }
 		internal virtual void Created() { }
 	}
@@ -260,8 +259,6 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 
 	public class IDTSComponentMetaData100 : DtsObject
 	{
-		public IDTSComponentMetaData100() : this(new IdSource()) { }
-
 		public IDTSComponentMetaData100(IdSource ids)
 		{
 			Ids = ids;
@@ -321,7 +318,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 
 namespace Microsoft.SqlServer.Dts.Pipeline
 {
-	public enum ComponentType { SourceAdapter, Transform, DestinationAdapter }
+	public enum ComponentType { SourceAdapter, Transform }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class DtsPipelineComponentAttribute : Attribute
@@ -353,7 +350,6 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 
 		public PipelineBuffer(int columnCount) { this.columnCount = columnCount; }
 
-		public bool EndOfRowset { get; private set; }
 		public int RowCount { get { return Rows.Count; } }
 
 		public void AddRow()
@@ -373,7 +369,7 @@ namespace Microsoft.SqlServer.Dts.Pipeline
 		/// <summary>Goes back to before the first row, for the next component.</summary>
 		public void Rewind() { current = -1; }
 
-		public void SetEndOfRowset() { EndOfRowset = true; }
+		public void SetEndOfRowset() { }
 
 		public object this[int columnIndex]
 		{

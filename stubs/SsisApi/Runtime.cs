@@ -9,7 +9,7 @@ using System.Xml;
 
 namespace Microsoft.SqlServer.Dts.Runtime
 {
-	public enum DTSExecResult { Success, Failure, Completion, Canceled }
+	public enum DTSExecResult { Success, Failure }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class DtsTaskAttribute : Attribute
@@ -18,7 +18,6 @@ namespace Microsoft.SqlServer.Dts.Runtime
 		public string Description { get; set; }
 		public string UITypeName { get; set; }
 		public string IconResource { get; set; }
-		public string TaskType { get; set; }
 	}
 
 	public abstract class Task
@@ -54,7 +53,6 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
 	public interface IDTSLogging
 	{
-		bool Enabled { get; }
 	}
 
 	public class TaskHost
@@ -71,7 +69,6 @@ namespace Microsoft.SqlServer.Dts.Runtime
 		public string Name { get; set; }
 		public string CreationName { get; set; }
 		public string ConnectionString { get; set; }
-		public string Description { get; set; }
 		object innerObject;
 
 		/// <summary>For an ADO.NET connection manager, its ConnectionManagerAdoNet.</summary>
@@ -163,13 +160,11 @@ namespace Microsoft.SqlServer.Dts.Runtime
 
 		public void Add(ConnectionManager cm) { list.Add(cm); }
 
-		/// <summary>By position, name or ID.</summary>
+		/// <summary>By name or ID.</summary>
 		public ConnectionManager this[object index]
 		{
 			get
 			{
-				if (index is int)
-					return list[(int)index];
 				string key = Convert.ToString(index);
 				ConnectionManager cm = list.FirstOrDefault(c => c.Name == key || string.Equals(c.ID, key, StringComparison.OrdinalIgnoreCase));
 				if (cm == null)
@@ -370,13 +365,11 @@ namespace Microsoft.SqlServer.Dts.Runtime.Wrapper
 	}
 
 	/// <summary>Variables locked for reading.</summary>
-	public class IDTSVariables100 : IEnumerable
+	public class IDTSVariables100
 	{
 		internal readonly List<Variable> list;
 		public IDTSVariables100(List<Variable> variables) { list = new List<Variable>(variables); }
-		public int Count { get { return list.Count; } }
-		public Variable this[object index] { get { return index is int ? list[(int)index] : list.First(v => v.QualifiedName == Convert.ToString(index) || v.Name == Convert.ToString(index)); } }
+		public Variable this[object index] { get { return list[(int)index]; } }
 		public void Unlock() { }
-		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
 	}
 }
