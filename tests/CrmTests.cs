@@ -56,10 +56,8 @@ namespace MELMETIX.Tests
 		[Fact]
 		public void ANewComponentsEditorOpensAndOkSavesWhatWasChosenWithAPickedCriterion()
 		{
-			SqlServerStandIn sqlServer;
-			Package package = Samples.Load("crm.xml", new StringWriter(), out sqlServer);
-			package.Find("CRM").RemoveChild(package.Find("CRM").SelectSingleNode("metadata"));
-			DataFlow flow = new DataFlow(package, (XmlElement)package.Find("CRM").ParentNode);
+			Package package;
+			DataFlow flow = Samples.NewComponent("crm.xml", "CRM", out package);
 			Assert.True(Ui.Edit<SQLEditorUIForm>(() => flow.Edit(0), form =>
 			{
 				Ui.Get<ComboBox>(form, "comboBoxConnectionManager2").SelectedIndex = 0;

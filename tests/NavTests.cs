@@ -47,10 +47,8 @@ namespace MELMETIX.Tests
 		[Fact]
 		public void ANewComponentsEditorOpensAndAPickedVariableReachesParameterMapping()
 		{
-			SqlServerStandIn sqlServer;
-			Package package = Samples.Load("nav.xml", new StringWriter(), out sqlServer);
-			package.Find("NAV").RemoveChild(package.Find("NAV").SelectSingleNode("metadata"));
-			DataFlow flow = new DataFlow(package, (XmlElement)package.Find("NAV").ParentNode);
+			Package package;
+			DataFlow flow = Samples.NewComponent("nav.xml", "NAV", out package);
 			Assert.True(Ui.Edit<SQLEditorUIForm>(() => flow.Edit(0), form =>
 			{
 				Ui.Get<ComboBox>(form, "comboBoxConnectionMgr").SelectedIndex = 0;

@@ -44,5 +44,14 @@ namespace MELMETIX.Tests
 			package.Events.Out = output;
 			return package;
 		}
+
+		/// <summary>The data flow of a sample's component NAME as newly added: without its saved metadata, so the host calls ProvideComponentProperties.</summary>
+		public static DataFlow NewComponent(string sample, string name, out Package package)
+		{
+			SqlServerStandIn sqlServer;
+			package = Load(sample, new StringWriter(), out sqlServer);
+			package.Find(name).RemoveChild(package.Find(name).SelectSingleNode("metadata"));
+			return new DataFlow(package, (System.Xml.XmlElement)package.Find(name).ParentNode);
+		}
 	}
 }
