@@ -88,7 +88,7 @@ namespace DtsHost
 				}
 			}
 			foreach (IDTSRuntimeConnection100 connection in md.RuntimeConnectionCollection)
-				if (package.Connections.Contains(connection.ConnectionManagerID ?? ""))
+				if (package.Connections.Contains(connection.ConnectionManagerID))
 					connection.ConnectionManager = package.Connections[connection.ConnectionManagerID];
 			return component;
 		}

@@ -814,18 +814,20 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
         private void grdCriteria_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
             DataGridViewComboBoxCell cell = grdCriteria.Rows[e.RowIndex].Cells[e.ColumnIndex] as DataGridViewComboBoxCell;
-            if (cell != null && ComboMember(cell, e.Value, true) != null)
+            object display = cell == null ? null : ComboMember(cell, e.Value, true);
+            if (display != null)
             {
-                e.Value = ComboMember(cell, e.Value, true);
+                e.Value = display;
             }
         }
 
         private void grdCriteria_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
             DataGridViewComboBoxCell cell = grdCriteria.Rows[e.RowIndex].Cells[e.ColumnIndex] as DataGridViewComboBoxCell;
-            if (cell != null && ComboMember(cell, cell.Value, false) != null)
+            object stored = cell == null ? null : ComboMember(cell, cell.Value, false);
+            if (stored != null)
             {
-                cell.Value = ComboMember(cell, cell.Value, false);
+                cell.Value = stored;
             }
         }
 

@@ -485,8 +485,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
 
         private void grdParameters_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
-            if (e.ColumnIndex == 1 && e.Value != null && readerData.VariableExists(e.Value.ToString()))
-                e.Value = readerData.GetVariable(e.Value.ToString()).QualifiedName;
+            Variable thisVar = e.ColumnIndex == 1 && e.Value != null ? readerData.GetVariable(e.Value.ToString()) : null;
+            if (thisVar != null)
+                e.Value = thisVar.QualifiedName;
         }
 
         private void grdParameters_CellValueChanged(object sender, DataGridViewCellEventArgs e)
