@@ -140,6 +140,26 @@ namespace MELMETIX.Tests
 			Assert.False(package.Run());
 			Assert.Contains("A Connection Manager must be selected", output.ToString());
 			Assert.DoesNotContain("SQL Server:", output.ToString());
+			((XmlElement)task.SelectSingleNode("enumerationtask/connection")).SetAttribute("id", "{00000000-0000-0000-0000-000000000000}");
+			Assert.False(package.Run());
+			Assert.Contains("Execute Enumeration: Failure", output.ToString());
+		}
+
+		[Fact]
+		public void DeleteAndShiftUpOnTheNewRowLineLeaveTheValuesInPlace()
+		{
+			Package package = Sample();
+			TaskHost host;
+			using (EnumerationForm form = Open(package, out host))
+			{
+				Ui.Get<ListView>(form, "lstEnumerations").Items[0].Selected = true;
+				DataGridView values = Ui.Get<DataGridView>(form, "grdValues");
+				values.CurrentCell = values.Rows[values.NewRowIndex].Cells[0];
+				System.Reflection.MethodInfo keyUp = typeof(EnumerationForm).GetMethod("grdValues_KeyUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				Ui.Answer(() => keyUp.Invoke(form, new object[] { values, new KeyEventArgs(Keys.Delete) }));
+				keyUp.Invoke(form, new object[] { values, new KeyEventArgs(Keys.Up | Keys.Shift) });
+				Assert.Equal(new[] { "1 Open", "2 Shipped", "3 Closed", " " }, values.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value));
+			}
 		}
 	}
 }

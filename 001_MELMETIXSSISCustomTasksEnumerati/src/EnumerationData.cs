@@ -159,12 +159,14 @@ namespace MELMETIX.SSIS.CustomTasks.Enumeration
 			Boolean ok = true;
 			Boolean continueEvents = true;
 			SqlConnection SqlConn = null;
+			object acquired = null;
 
 			try
 			{
 				// A failed cast or acquisition lands in the catch. SqlConn stays null and the loop
-				// is skipped, but ReleaseConnection is still reached.
-				SqlConn = (System.Data.SqlClient.SqlConnection)ConnectionManager.AcquireConnection(null);
+				// is skipped, but what was acquired is still released.
+				acquired = ConnectionManager.AcquireConnection(null);
+				SqlConn = (System.Data.SqlClient.SqlConnection)acquired;
 			}
 			catch (Exception ex)
 			{
@@ -363,7 +365,11 @@ namespace MELMETIX.SSIS.CustomTasks.Enumeration
 				}
 			}
 
-			ConnectionManager.ReleaseConnection(SqlConn);
+			// An id that matches no connection manager has already been reported above.
+			if (ConnectionManager != null)
+			{
+				ConnectionManager.ReleaseConnection(acquired);
+			}
 
 			return ok;
 		}

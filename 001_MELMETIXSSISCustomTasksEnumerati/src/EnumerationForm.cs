@@ -400,7 +400,8 @@ namespace MELMETIX.SSIS.CustomTasks.Enumeration
 		{
 			if (e.KeyCode == Keys.Delete)
 			{
-				if (MessageBox.Show("Delete Value?", "Confirm", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK)
+				// The uncommitted new-row line cannot be removed.
+				if (!grdValues.Rows[grdValues.SelectedCells[0].RowIndex].IsNewRow && MessageBox.Show("Delete Value?", "Confirm", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK)
 				{
 					grdValues.Rows.Remove(grdValues.Rows[grdValues.SelectedCells[0].RowIndex]);
 				}
@@ -411,7 +412,7 @@ namespace MELMETIX.SSIS.CustomTasks.Enumeration
 				// current cell.
 				int index = grdValues.SelectedCells[0].RowIndex;
 
-				if (index > 0)
+				if (index > 0 && !grdValues.Rows[index].IsNewRow)
 				{
 					DataGridViewRow swap = grdValues.Rows[index - 1];
 
