@@ -97,5 +97,16 @@ namespace MELMETIX.Tests
 			Assert.Equal(3, data.JsonResponseRows.Count);
 			Assert.Contains("Invalid or expired credentials", GoogleError.DecodeError(GoogleError.create(401, "Invalid Credentials", "global", "authError")).ErrorMessage);
 		}
+
+		[Fact]
+		public void AnEmptyReplyIsReturnedOnceInsteadOfRequestedAgain()
+		{
+			GAConnect ga = (GAConnect)Connection(new StringWriter()).InnerObject;
+			OauthConnection connection = (OauthConnection)ga.AcquireConnection(new OauthConnection());
+			object reader = System.Activator.CreateInstance(typeof(Template).Assembly.GetType("MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics.WebReader"), true);
+			System.Threading.Tasks.Task<object> get = System.Threading.Tasks.Task.Run(() => reader.GetType().GetMethod("Get").Invoke(reader, new object[] { "https://www.google-analytics.com/collect", connection.state, "" }));
+			Assert.True(get.Wait(10000));
+			Assert.Equal("", get.Result);
+		}
 	}
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using DtsHost;
+using MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics;
 using MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
 using Xunit;
@@ -51,6 +52,16 @@ namespace MELMETIX.Tests
 			}
 			Assert.Equal("2024-01-05|ga:date,ga:country|ga:pageviews,ga:sessions", md.CustomPropertyCollection["StartDate"].Value + "|" + md.CustomPropertyCollection["Dimensions"].Value + "|" + md.CustomPropertyCollection["Mesures"].Value);
 			Assert.Equal("profileId:DT_WSTR,Date:DT_DATE,Country:DT_WSTR,Pageviews:DT_I4,Sessions:DT_I4", Columns(md));
+		}
+
+		[Fact]
+		public void TheFieldTreeTicksOnlyTheTemplatesOwnMetrics()
+		{
+			Template template = new Template();
+			template.addMesure("New Users");
+			TreeNode metrics = Template.buildTreeView(template).Single(c => c.Text == "User").Nodes[1];
+			Assert.Equal(new[] { "New Users" }, metrics.Nodes.Cast<TreeNode>().Where(n => n.Checked).Select(n => n.Text));
+			Assert.DoesNotContain("Metric Name: Users", template.Description);
 		}
 
 		[Fact]

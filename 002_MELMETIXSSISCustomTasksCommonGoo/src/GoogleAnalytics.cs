@@ -497,13 +497,20 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
 
                 ((HttpWebRequest)request).UserAgent = "MELMETIX Google Analytics SSIS";
                 WebResponse response = request.GetResponse();
-                Console.WriteLine(((HttpWebResponse)response).StatusDescription);
-                Stream dataStream = response.GetResponseStream();
-                StreamReader reader = new StreamReader(dataStream);
-                string responseFromServer = reader.ReadToEnd();
-                Console.WriteLine(responseFromServer);
-                reader.Close();
-                response.Close();
+                string responseFromServer;
+                try
+                {
+                    Console.WriteLine(((HttpWebResponse)response).StatusDescription);
+                    Stream dataStream = response.GetResponseStream();
+                    StreamReader reader = new StreamReader(dataStream);
+                    responseFromServer = reader.ReadToEnd();
+                    Console.WriteLine(responseFromServer);
+                    reader.Close();
+                }
+                finally
+                {
+                    response.Close();
+                }
 
                 try
                 {

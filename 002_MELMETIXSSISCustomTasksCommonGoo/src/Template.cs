@@ -306,7 +306,7 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
                 TreeNode[] _TreeNode = new TreeNode[mydimensions.Count()];
                 int i = 0;
                 // An exception here leaves the remaining array slots null. The Dimensions node is
-                // still built from the partly filled array.
+                // still built from the slots that were filled.
                 try
                 {
                     foreach (var dim in mydimensions)
@@ -337,7 +337,7 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
                 catch (Exception)
                 {
                 }
-                _Treenodearray[0] = new TreeNode("Dimensions", _TreeNode);
+                _Treenodearray[0] = new TreeNode("Dimensions", _TreeNode.Where(n => n != null).ToArray());
                 _Treenodearray[0].Tag = "Dimensions";
 
                 if (ShowExpand)
@@ -354,9 +354,8 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
                     {
                         _TreeNode[i] = new TreeNode(itm.Element("Name").Value);
                         _TreeNode[i].Tag = "Metric";
-                        // Metrics are matched by substring within the comma-joined names. A name
-                        // contained in a longer selected name also counts as selected.
-                        if ((mytemplate.MesuresStr.IndexOf(itm.Element("Name").Value)) > -1)
+                        // Metrics are matched to the template by exact display name.
+                        if ((mytemplate.Mesures.Where(a => a.Name == itm.Element("Name").Value).Count()) > 0)
                         {
                             string Toolttext = "Metric Name: " + itm.Element("Name").Value + " (" + itm.Element("APIName").Value + ") \r\n";
                             Toolttext = Toolttext + "Description: " + itm.Element("Description").Value + "\r\n\r\n";
@@ -373,7 +372,7 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
                     }
 
                     // The Metrics node is created inside the try block. If a metric throws, slot 1
-                    // stays null and the category gets a null child.
+                    // stays null and the category is built without it.
                     _Treenodearray[1] = new TreeNode("Metrics", _TreeNode);
                     _Treenodearray[1].Tag = "Metrics";
                     if (ShowFieldsExpand)
@@ -385,7 +384,7 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
                 {
 
                 }
-                _TreeNodeList[j] = new TreeNode(Cat, _Treenodearray);
+                _TreeNodeList[j] = new TreeNode(Cat, _Treenodearray.Where(n => n != null).ToArray());
                 _TreeNodeList[j].ToolTipText = "Category";
                 _TreeNodeList[j].Tag = "Category";
                 // A category opens when either of its groups holds a selected field.

@@ -116,11 +116,11 @@ namespace MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics
         {
             // The token goes first in the query string. Request is expected to begin with '&'.
             String request = url + "?oauth_token=" + state.AccessToken + Request;
-            String rettes = string.Empty;
+            String rettes = null;
             int count = 0;
             // Loops until a result is accepted. One counter covers every retryable error type, so
             // at most 11 tries are made before the last error reply is returned.
-            while (string.IsNullOrEmpty(rettes)) {
+            while (rettes == null) {
 
                 String newjson = this.DoRequest(request);
                 
