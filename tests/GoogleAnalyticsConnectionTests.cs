@@ -45,6 +45,17 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void SigningInAgainShowsEachAccountOnce()
+		{
+			using (ConnectionUIForm form = Open(Connection(new StringWriter())))
+			{
+				Ui.Click(form, "btnChange_Click");
+				form.GetAuth("4/stand-in-again");
+				Assert.Equal(new[] { "Contoso Web", "Fabrikam" }, Ui.Get<TreeView>(form, "treeView1").Nodes.Cast<TreeNode>().Select(n => n.Text));
+			}
+		}
+
+		[Fact]
 		public void OkWithNoViewTickedIsRefused()
 		{
 			ConnectionManager cm = Connection(new StringWriter());

@@ -51,17 +51,18 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionGoogleAnalytics
         /// </summary>
         private bool EditSqlConnection(IWin32Window parentWindow)
         {
-            ConnectionUIForm connectionUIForm = new ConnectionUIForm();
-
-            connectionUIForm.Initialize(_connectionManager, _serviceProvider);
-
-            if (connectionUIForm.ShowDialog(parentWindow) == System.Windows.Forms.DialogResult.OK)
+            using (ConnectionUIForm connectionUIForm = new ConnectionUIForm())
             {
-                return true;
-            }
-            else
-            {
-                return false;
+                connectionUIForm.Initialize(_connectionManager, _serviceProvider);
+
+                if (connectionUIForm.ShowDialog(parentWindow) == System.Windows.Forms.DialogResult.OK)
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
             }
         }
 

@@ -413,11 +413,13 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionGoogleAnalytics
 
         /// <summary>
         /// One root node per account, with its profiles as children, each tagged with its id.
-        /// Profiles already saved start checked, and their account is expanded.
+        /// Profiles already saved start checked, and their account is expanded. The nodes of an
+        /// earlier sign-in are cleared first.
         /// </summary>
         public void buildtree()
         {
             Boolean found =false;
+            treeView1.Nodes.Clear();
             try
             {
                 foreach (MELMETIX.SSIS.CustomTasks.CommonGoogleAnalytics.Account account in accounts)
