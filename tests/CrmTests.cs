@@ -95,6 +95,36 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void ConnectingAgainToAnotherConnectionListsItsEntities()
+		{
+			Package package;
+			DataFlow flow = Flow(new StringWriter(), out package);
+			string other = Path.GetTempFileName();
+			File.WriteAllText(other, "<organisation><entity logicalName=\"lead\" name=\"Lead\"><attribute logicalName=\"subject\" name=\"Topic\" type=\"String\" length=\"100\" /></entity></organisation>");
+			package.Connections.Add(new ConnectionManager { Name = "Other", ID = "{O}", CreationName = "MELMETIX - Dynamics CRM Online", InnerObject = new MELMETIX.SSIS.CustomTasks.ConnectionDynamicsCRMOnline.CRMConnect { ConnectionString = "File=" + other } });
+			using (SQLEditorUIForm form = new SQLEditorUIForm(package.Connections, package.Variables, flow.Components[0].ComponentMetaData))
+			{
+				Assert.Empty(Ui.Click(form, "buttonConnect_Click"));
+				Ui.Get<ComboBox>(form, "comboBoxConnectionManager2").SelectedIndex = 1;
+				Assert.Empty(Ui.Click(form, "buttonConnect_Click"));
+				Assert.Equal(new[] { "Lead" }, Ui.Get<ComboBox>(form, "comboBoxEntity").Items.Cast<CRMLib.ICRMEntity>().Select(e => e.Name));
+			}
+		}
+
+		[Fact]
+		public void RunWritesEachValueToItsBufferColumnAndLeavesAnAttributeTurnedVirtualNull()
+		{
+			Package package;
+			Assert.Equal(new object[] { "Contoso", 125000.5, new System.DateTime(2023, 5, 4, 10, 0, 0), false, 0 }, Samples.PrimeReversed(Flow(new StringWriter(), out package))[0]);
+			string organisation = Path.GetTempFileName();
+			File.WriteAllText(organisation, File.ReadAllText(Samples.Path("crm.organisation.xml")).Replace("type=\"Money\"", "type=\"Virtual\""));
+			((ConnectionManagerBase)package.Connections["CRM"].InnerObject).ConnectionString = "File=" + organisation;
+			DataFlow flow = new DataFlow(package, (XmlElement)package.Find("CRM").ParentNode);
+			Assert.True(flow.Run());
+			Assert.Equal(new object[] { "Contoso", null }, flow.Result.Rows[0].Take(2));
+		}
+
+		[Fact]
 		public void ASourceOnAConnectionThatIsNotCrmFailsWithItsOwnMessage()
 		{
 			Package package;

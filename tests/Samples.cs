@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using DtsHost;
 
 // The editors share one X display and Mono's Windows Forms: tests run one at a time.
@@ -43,6 +44,20 @@ namespace MELMETIX.Tests
 			Package package = new Package(file);
 			package.Events.Out = output;
 			return package;
+		}
+
+		/// <summary>The rows a flow's source writes into a buffer whose columns stand in the reverse order of its output's columns, as SSIS may lay them out; each row given back in output order.</summary>
+		public static System.Collections.Generic.List<object[]> PrimeReversed(DataFlow flow)
+		{
+			Microsoft.SqlServer.Dts.Pipeline.PipelineComponent source = flow.Components[0];
+			Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutput100 output = source.ComponentMetaData.OutputCollection[0];
+			System.Collections.Generic.List<int> lineage = output.OutputColumnCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutputColumn100>().Select(c => c.LineageID).Reverse().ToList();
+			flow.BufferManager.Layouts[output.Buffer] = lineage;
+			Microsoft.SqlServer.Dts.Pipeline.PipelineBuffer buffer = new Microsoft.SqlServer.Dts.Pipeline.PipelineBuffer(lineage.Count);
+			source.AcquireConnections(null);
+			source.PreExecute();
+			source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });
+			return buffer.Rows.Select(r => r.Reverse().ToArray()).ToList();
 		}
 
 		/// <summary>The data flow of a sample's component NAME as newly added: without its saved metadata, so the host calls ProvideComponentProperties.</summary>

@@ -174,7 +174,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
 
                 CRMLib.ICRMAttribute attributeMetadata = readerData.GetAttributeMetadata(attributeMetaData, columnData.ColumnName);
                 // A null type from GetDataType (for example "Virtual") leaves ColumnType null, so
-                // such columns fall through to the generic ChangeType branch.
+                // such columns fall through to the generic branch, which leaves them NULL.
                 columnData.ColumnType = ConvertToDataType.GetDataType(attributeMetadata.DataType);
                 if (columnData.ColumnType == typeof(string))
                 {
@@ -213,8 +213,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
                     buffer.AddRow();
                     foreach (CRMLib.IResultItem item in result.Items)
                     {
-                        // Looked up by name for every item; the index is the column's position in
-                        // the output collection, not the buffer index cached in PreExecute.
+                        // Looked up by name for every item; the index is the column's buffer index,
+                        // found by its lineage ID.
                         ColumnInfo columnInfo = FindOutputColumnIndex(item.ColumnName);
                         if (columnInfo.BufferColumnIndex != -1)
                         {
@@ -256,7 +256,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
                             }
                             else
                             {
-                            valueToSet = Convert.ChangeType(item.Value.ToString(), columnInfo.ColumnType);
+                            valueToSet = columnInfo.ColumnType == null ? null : Convert.ChangeType(item.Value.ToString(), columnInfo.ColumnType);
                         }
                             if (valueToSet == null)
                             {
@@ -293,7 +293,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
             {
                 if (outputColumn.Name == ColumnName)
                 {
-                    returnValue.BufferColumnIndex = colIndex;
+                    returnValue.BufferColumnIndex = BufferManager.FindColumnByLineageID(ComponentMetaData.OutputCollection[0].Buffer, outputColumn.LineageID);
                     returnValue.ColumnName = outputColumn.Name;
                     returnValue.Length = outputColumn.Length;
                     returnValue.ColumnType = ConvertToDataType.GetDataType(readerData.GetAttributeMetadata(attributeMetaData, returnValue.ColumnName).DataType);

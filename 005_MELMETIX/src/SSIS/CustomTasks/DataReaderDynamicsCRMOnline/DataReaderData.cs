@@ -137,8 +137,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
                     break;
 
                 case "System.Byte":
-                    // System.Byte maps to the signed one-byte pipeline type.
-                    typeReturnValue = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I1;
+                    typeReturnValue = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_UI1;
                     break;
 
                 case "System.DateTime":

@@ -62,8 +62,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
     class DateOperators
 	{
 		/// <summary>
-		/// Some labels and values repeat (eq-date, last-year, next-year); the combo box shows each
-		/// entry.
+		/// Some labels and values repeat (eq-date, next-x-days, last-year, next-year); the combo box
+		/// shows each entry.
 		/// </summary>
 		OperatorItem[] dateOperators =
 		{
@@ -74,10 +74,10 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
 			new OperatorItem(" is after or equal to the date ", "ge-date"),
 			new OperatorItem(" is before or equal to the date ", "le-date"),
 			new OperatorItem(" is equal to the specified date ", "eq-date"),
-			new OperatorItem(" is in one of the next ", "neq-days"),
+			new OperatorItem(" is in one of the next ", "next-x-days"),
 			new OperatorItem(" is in one of the last ", "last-x-days"),
 			new OperatorItem(" is within one of the next ", "next-x-days"),
-			new OperatorItem(" is within one of the past ", "olther-than-x-days"),
+			new OperatorItem(" is within one of the past ", "olderthan-x-days"),
 			new OperatorItem(" occurs today ", "today"),
 			new OperatorItem(" occurred yesterday ", "yesterday"),
 			new OperatorItem(" occurs tomorrow ", "tomorrow"),
@@ -96,8 +96,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
 			new OperatorItem(" is the fiscal year ", "fiscal-year"),
 			new OperatorItem(" is this fiscal period ", "this-fiscal-period"),
 			new OperatorItem(" is the fiscal period ", "fiscal-period"),
-			new OperatorItem(" is in the next fiscal period ", "next-fiscal-year"),
-			new OperatorItem(" is in the past fiscal period ", "last-fiscal-year")
+			new OperatorItem(" is in the next fiscal period ", "next-fiscal-period"),
+			new OperatorItem(" is in the past fiscal period ", "last-fiscal-period")
 		};
 
 		public OperatorItem[] getDateOperators()

@@ -43,9 +43,11 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
 
             // The dialog writes the component's custom properties directly, including Criteria
             // while it is still open.
-            SQLEditorUIForm SEUIF = new SQLEditorUIForm(cons, vars, md);
-
-            DialogResult SEUIFresult = SEUIF.ShowDialog(parentWindow);
+            DialogResult SEUIFresult;
+            using (SQLEditorUIForm SEUIF = new SQLEditorUIForm(cons, vars, md))
+            {
+                SEUIFresult = SEUIF.ShowDialog(parentWindow);
+            }
 
             // Reports OK only; changes saved before Cancel stay written.
             if (SEUIFresult == DialogResult.OK)

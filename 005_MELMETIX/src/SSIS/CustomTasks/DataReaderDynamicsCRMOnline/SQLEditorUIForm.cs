@@ -169,17 +169,18 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
             try
             {
                 manager = (ConnectionManager)comboBoxConnectionManager2.SelectedItem;
-                // The service is acquired once and then reused for the life of the form. Choosing
-                // another connection manager later does not replace it.
-                if (service == null)
-                {
-                    service = (CRMLib.ICRMService)manager.AcquireConnection(null);
-                }
+                // Each connect acquires the service of the connection manager selected now; the
+                // other methods reuse it.
+                service = (CRMLib.ICRMService)manager.AcquireConnection(null);
 
                 CRMLib.ICRMEntity[] entities = service.GetAllEntities();
                 if (entities.Length > 0)
                 {
-                    comboBoxEntity.Items.Clear();
+                    // Once the entities are bound, the new list replaces them.
+                    if (comboBoxEntity.DataSource == null)
+                    {
+                        comboBoxEntity.Items.Clear();
+                    }
                     // Assigning DataSource selects the first entity, which raises
                     // SelectedIndexChanged and loads that entity's attributes right away.
                     comboBoxEntity.DataSource = entities;

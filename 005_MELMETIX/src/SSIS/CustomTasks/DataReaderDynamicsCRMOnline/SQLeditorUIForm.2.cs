@@ -68,8 +68,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
                     }
 
                     catch (Exception e) {
-                        // allAttributes is still null at this point, so getAttributes throws on
-                        // its foreach.
+                        // allAttributes is still null at this point; an empty list keeps
+                        // getAttributes from throwing on its foreach.
+                        allAttributes = new CRMLib.ICRMAttribute[0];
                         fillAttributeList();
 
                         txt_entity.Text = "";
@@ -175,14 +176,22 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
             //fill non-reportable attributelist for item selection
             List<reportColumn> level0AttributeList = getAttributes(true, 0, forReport: true);
 
+            // Checks survive a refill (search or sort) for the attributes still listed.
+            List<string> checkedValues = new List<string>();
+            foreach (reportColumn col in lb_attributes.CheckedItems)
+            {
+                checkedValues.Add(col.Value);
+            }
+
             //attach selected attribute (report side)
             lb_attributes.DataSource = level0AttributeList;
 
-            //attach filtered attribute (display side)
-            lb_attributes.Items.Clear();
-            foreach (reportColumn attr in level1AttributeList)
+            //attach filtered attribute (display side); a bound list's items cannot be changed
+            // one by one
+            lb_attributes.DataSource = level1AttributeList;
+            for (int i = 0; i < lb_attributes.Items.Count; i++)
             {
-                lb_attributes.Items.Add(attr);
+                lb_attributes.SetItemChecked(i, checkedValues.Contains(((reportColumn)lb_attributes.Items[i]).Value));
             }
 
         }
@@ -299,6 +308,11 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
         /// </summary>
         private void btn_addFilter_Click(object sender, EventArgs e)
         {
+            // With no attribute selected there is no type to offer operators for.
+            if (lb_attributes.SelectedValue == null)
+            {
+                return;
+            }
             string siriusType = ((reportColumn)lb_attributes.SelectedValue).AttributeType;
             OperatorItem[] operators;
 
@@ -449,7 +463,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
         /// </summary>
         private void cb_operator_SelectedIndexChanged(object sender, EventArgs e)
         {
-            switch (((OperatorItem)cb_operator.SelectedItem).OperatorValue)
+            // A cleared selection counts as no operator: the value box stays enabled.
+            switch (((OperatorItem)cb_operator.SelectedItem)?.OperatorValue)
             {
                 case "null":
                     rt_Filter.Enabled = false;
@@ -492,6 +507,12 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
         private void btnAddFilter_Click(object sender, EventArgs e)
         {
             string leftVal = "-1", rightVal = "";
+
+            // A filter needs both an attribute and an operator.
+            if (lb_attributes.SelectedValue == null || cb_operator.SelectedItem == null)
+            {
+                return;
+            }
 
             // An empty logical name falls back to the list item's text; otherwise the logical name
             // is used.
@@ -592,11 +613,12 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
 		{
 			if (filterList.SelectedIndex > 0) //you can not move the first one up
 			{
+				int index = filterList.SelectedIndex;
 				// Inserting above shifts the selected item down by one, so the old copy is removed
-				// at the shifted index.
+				// at the shifted index; that clears the selection, which goes to the moved copy.
 				filterList.Items.Insert(filterList.SelectedIndex - 1, (string)filterList.SelectedItem);
 				filterList.Items.RemoveAt(filterList.SelectedIndex);
-				filterList.SelectedIndex -= 2;
+				filterList.SelectedIndex = index - 1;
 			}
 			saveFilterList();
 		}
@@ -605,9 +627,11 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
 		{
 			if (filterList.SelectedIndex > -1 && filterList.SelectedIndex < filterList.Items.Count - 1) //you can not move the last one down
 			{
-				filterList.Items.Insert(filterList.SelectedIndex + 1, (string)filterList.SelectedItem);
+				int index = filterList.SelectedIndex;
+				// The copy goes below the next item, then the original is removed.
+				filterList.Items.Insert(filterList.SelectedIndex + 2, (string)filterList.SelectedItem);
 				filterList.Items.RemoveAt(filterList.SelectedIndex);
-				filterList.SelectedIndex += 0;
+				filterList.SelectedIndex = index + 1;
 			}
 			saveFilterList();
 		}
@@ -677,7 +701,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamicsCRMOnline
 
             // A bound list can report an int here; the filter text is then cleared instead of
             // read.
-            if (lb_attributes.SelectedValue.GetType() == typeof(int))
+            if (lb_attributes.SelectedValue == null || lb_attributes.SelectedValue.GetType() == typeof(int))
             {
                 rt_Filter.Text = "";
             }
