@@ -75,6 +75,20 @@ namespace MELMETIX.Tests
 			Assert.Contains("start-index=5", output.ToString());
 			Assert.Contains("start-date=2024-01-03&end-date=2024-01-03", output.ToString());
 			Assert.Contains("50001     | 2024-01-02 00:00:00 | Norway        | 7        | 14", flow.Table());
+			Assert.Equal(new object[] { "50001", new System.DateTime(2024, 1, 1), "Germany", 15, 21 }, Samples.PrimeReversed(Flow(output, out package))[0]);
+			Assert.Equal("25 °C © ™", "25 °C © ™".RemoveInvalidUnicodeChars());
+		}
+
+		[Fact]
+		public void AnUnknownFieldGetsNoColumnAndAnEmptyMaxRowsFailsValidation()
+		{
+			Assert.Equal(new[] { "profileId", "Sessions" }, dtsColumn.getColumns("profileId,ga:sessions,ga:noSuchMetric").Select(c => c.Name));
+			Package package;
+			StringWriter output = new StringWriter();
+			DataFlow flow = Flow(output, out package);
+			flow.Components[0].ComponentMetaData.CustomPropertyCollection["MaxRows"].Value = "";
+			Assert.False(flow.Run());
+			Assert.Contains("MaxRows not configured.", output.ToString());
 		}
 
 		[Fact]

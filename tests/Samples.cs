@@ -54,6 +54,7 @@ namespace MELMETIX.Tests
 			System.Collections.Generic.List<int> lineage = output.OutputColumnCollection.Cast<Microsoft.SqlServer.Dts.Pipeline.Wrapper.IDTSOutputColumn100>().Select(c => c.LineageID).Reverse().ToList();
 			flow.BufferManager.Layouts[output.Buffer] = lineage;
 			Microsoft.SqlServer.Dts.Pipeline.PipelineBuffer buffer = new Microsoft.SqlServer.Dts.Pipeline.PipelineBuffer(lineage.Count);
+			source.Validate();
 			source.AcquireConnections(null);
 			source.PreExecute();
 			source.PrimeOutput(1, new[] { output.ID }, new[] { buffer });

@@ -30,9 +30,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
             switch (cat)
             {
                 case UnicodeCategory.Control:
+                // Control and Format chars are dropped; every other category, symbols such as
+                // a degree or copyright sign included, is kept.
                 case UnicodeCategory.Format:
-                // Control, Format and OtherSymbol chars are dropped; every other category is kept.
-                case UnicodeCategory.OtherSymbol:
                     { return false; }
             }
             return true;

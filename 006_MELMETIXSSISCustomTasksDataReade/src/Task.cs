@@ -835,9 +835,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 						  //
 						try
 						{
-							// An empty next link means this was the last page for the query. The
-							// while condition then ends the loop once rowNumber reaches
-							// totalResults.
+							// An empty next link means this was the last page for the query, so the
+							// loop ends even when fewer rows came than the reported total.
 							if (!String.IsNullOrEmpty(currentRetrieval.JsonResponseNextLink))
 							{
 								NextLinkCounter++;
@@ -873,6 +872,10 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 									GaTracker.sendException("Retried: " + currentRetrieval.RetrySleepCounter.ToString(), 0);
 									ComponentMetaData.FireInformation(0, ComponentMetaData.Name, "Retried: " + currentRetrieval.RetrySleepCounter.ToString(), string.Empty, 0, ref fireAgain);
 								}
+							}
+							else
+							{
+								break;
 							}
 						}
 						catch (Exception ex)
@@ -959,7 +962,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 			{
 				if (item.Name.ToLower() == ColumnName.ToLower())
 				{
-					outputBufferColumnIndex1 = i;
+					outputBufferColumnIndex1 = outputBufferColumnIndex[i];
 					// return because it is found
 					return outputBufferColumnIndex1;
 				}
@@ -976,7 +979,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 				{
 					if (item.Name.ToLower() == deprecatedName.ToLower())
 					{
-						outputBufferColumnIndex1 = i;
+						outputBufferColumnIndex1 = outputBufferColumnIndex[i];
 						return outputBufferColumnIndex1;
 					}
 					i++;

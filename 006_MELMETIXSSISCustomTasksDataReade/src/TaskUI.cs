@@ -27,13 +27,15 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 		/// </summary>
 		bool IDtsComponentUI.Edit(IWin32Window parentWindow, Variables variables, Connections connections)
 		{
-			FormMain frmMain=new FormMain(metaData,serviceProvider,variables, connections, _dtsConnectionService);
-			// Returns true only when the form closes with OK, which tells the designer that the
-			// component was changed.
-			if (frmMain.ShowDialog(parentWindow) == DialogResult.OK)
-				return true;
-			else
-				return false;
+			using (FormMain frmMain=new FormMain(metaData,serviceProvider,variables, connections, _dtsConnectionService))
+			{
+				// Returns true only when the form closes with OK, which tells the designer that the
+				// component was changed.
+				if (frmMain.ShowDialog(parentWindow) == DialogResult.OK)
+					return true;
+				else
+					return false;
+			}
 		}
 
 		void IDtsComponentUI.Help(IWin32Window parentWindow)

@@ -252,7 +252,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderGoogleAnalytics
 						if(GM.APIName.ToLower().IndexOf("goalxx") > -1)
 						{
 							dtscColl.Add(new dtsColumn() { Name = GM.APIName.Replace("XX", "").Replace("ga:",""), Length = GM.Length, Description = GM.Description, Precision = GM.Precision, Scale = GM.Scale, DataType = GetDataType(GM.DataType), Codepage = 0 });
-						}else
+						}
+						// A field found in neither catalogue gets no column.
+						else if (!string.IsNullOrEmpty(GM.APIName))
 						dtscColl.Add(new dtsColumn() { Name = GM.Name, Length = GM.Length, Description = GM.Description, Precision = GM.Precision, Scale = GM.Scale, DataType = GetDataType(GM.DataType), Codepage = 0 });
 					}
 				}
