@@ -73,6 +73,31 @@ namespace MELMETIX.Tests
 			DataFlow flow = Flow(new StringWriter(), out package);
 			Assert.True(flow.Run());
 			Assert.Equal("No_   | Name               | Country Code | Last Date Modified\n20000 | Selangorian Ltd.   | DE           | 2024-02-20 00:00:00\n40000 | Deerfield Graphics | DE           | 2024-03-01 00:00:00\n(2 rows)", flow.Table().Replace("\r\n", "\n"));
+			Assert.Equal(new object[] { "20000", "Selangorian Ltd.", "DE", new System.DateTime(2024, 2, 20) }, Samples.PrimeReversed(Flow(new StringWriter(), out package))[0]);
+		}
+
+		[Fact]
+		public void NumbersGoIntoTheSqlWithAPointInAnyCultureAndBytesStayUnsigned()
+		{
+			Package package;
+			DataFlow flow = Flow(new StringWriter(), out package);
+			package.Variables.Add(new Variable { ID = "{B}", Name = "MinBalance", QualifiedName = "User::MinBalance", DataType = System.TypeCode.Double, Value = 99.95 });
+			IDTSComponentMetaData100 md = flow.Components[0].ComponentMetaData;
+			md.CustomPropertyCollection["SqlCommand"].Value = "select \"No_\" from \"CRONUS$Customer\" where \"Balance\" > ?";
+			md.CustomPropertyCollection["ParameterMapping"].Value = "\"Parameter0\",{B};";
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				Assert.True(flow.Run());
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+			Assert.Equal(new[] { "10000", "20000" }, flow.Result.Rows.Select(r => (string)r[0]));
+			object data = System.Activator.CreateInstance(typeof(NAVReader).Assembly.GetType("MELMETIX.SSIS.CustomTasks.DataReaderNAVNative.DataReaderData"));
+			Assert.Equal(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_UI1, data.GetType().GetMethod("DataRecordTypeToBufferType").Invoke(data, new object[] { typeof(byte) }));
 		}
 
 		[Fact]

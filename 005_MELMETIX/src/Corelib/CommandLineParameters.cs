@@ -22,14 +22,13 @@ namespace MELMETIX.Corelib
     {
       ignoreCase = IgnoreCase;
       foreach (string Arg in Args)
-        if (Arg.StartsWith("-") || Arg.StartsWith("/"))
+        if (Arg.Length > 1 && (Arg.StartsWith("-") || Arg.StartsWith("/")))
         {
-          // A repeated key throws from Dictionary.Add, as does a bare "-" because Substring(1, 1)
-          // runs past the end.
+          // A repeated key keeps its last value; a bare "-" or "/" is skipped.
           if (ignoreCase)
-            parameters.Add(Arg.Substring(1, 1).ToLower()[0], Arg.Substring(2));
+            parameters[Arg.Substring(1, 1).ToLower()[0]] = Arg.Substring(2);
           else
-            parameters.Add(Arg.Substring(1, 1)[0], Arg.Substring(2));
+            parameters[Arg.Substring(1, 1)[0]] = Arg.Substring(2);
         }
     }
 

@@ -12,18 +12,19 @@ namespace MELMETIX.Corelib
     public CommandLineParameters ( string[] Args , bool IgnoreCase ) 
     {
       ignoreCase = IgnoreCase;
-      // all command line parameters must have a minus or slash with exactly ONE letter!
+      // all command line parameters must have a minus or slash with exactly ONE letter! A bare
+      // minus or slash is skipped, and a repeated letter keeps its last value.
       foreach (string ParameterAssignment in Args)
       {
-        if (ParameterAssignment.StartsWith( "-" ) || ParameterAssignment.StartsWith( "/" ))
+        if (ParameterAssignment.Length > 1 && (ParameterAssignment.StartsWith( "-" ) || ParameterAssignment.StartsWith( "/" )))
         {
           if (ignoreCase)
           {
-            parameters.Add( ParameterAssignment.Substring( 1 , 1 ).ToLower( )[0] , ParameterAssignment.Substring( 2 ) );
+            parameters[ ParameterAssignment.Substring( 1 , 1 ).ToLower( )[0] ] = ParameterAssignment.Substring( 2 );
           }
           else
           {
-            parameters.Add( ParameterAssignment.Substring( 1 , 1 )[0] , ParameterAssignment.Substring( 2 ) );
+            parameters[ ParameterAssignment.Substring( 1 , 1 )[0] ] = ParameterAssignment.Substring( 2 );
           }
         }
       }

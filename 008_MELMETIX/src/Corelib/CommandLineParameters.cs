@@ -19,18 +19,18 @@ namespace MELMETIX.Corelib
 			foreach (string Arg in Args)
 			{
 				// Arguments without a leading dash or slash are ignored.
-				if (Arg.StartsWith("-") || Arg.StartsWith("/"))
+				if (Arg.Length > 1 && (Arg.StartsWith("-") || Arg.StartsWith("/")))
 				{
 					if (ignoreCase)
 					{
 						// A switch is its first character after the prefix, and the rest is its
-						// value, so /fC:\x gives f with C:\x. A repeated switch throws on Add, and
-						// a bare - or / throws on Substring.
-						parameters.Add(Arg.Substring(1, 1).ToLower()[0], Arg.Substring(2));
+						// value, so /fC:\x gives f with C:\x. A repeated switch keeps its last
+						// value, and a bare - or / is skipped.
+						parameters[Arg.Substring(1, 1).ToLower()[0]] = Arg.Substring(2);
 					}
 					else
 					{
-						parameters.Add(Arg.Substring(1, 1)[0], Arg.Substring(2));
+						parameters[Arg.Substring(1, 1)[0]] = Arg.Substring(2);
 					}
 				}
 			}

@@ -286,19 +286,18 @@ namespace MELMETIX.Corelib
         /// <param name="Args"></param>
         public CommandLineParameters(string[] Args, bool IgnoreCase)
         {
-            // An argument like "-x" with no value stores an empty string; a bare "-" or "/" throws
-            // because Substring(1, 1) runs past the end.
+            // An argument like "-x" with no value stores an empty string; a bare "-" or "/" is
+            // skipped.
             ignoreCase = IgnoreCase;
             foreach (string Arg in Args)
-                if (Arg.StartsWith("-") || Arg.StartsWith(("/")))
+                if (Arg.Length > 1 && (Arg.StartsWith("-") || Arg.StartsWith(("/"))))
                 {
-                    // Dictionary.Add throws on a repeated key, so passing the same switch twice
-                    // (or "-A" and "-a" when ignoring case) aborts construction. Arguments not
-                    // starting with "-" or "/" are silently skipped.
+                    // A switch given twice (or "-A" and "-a" when ignoring case) keeps its last
+                    // value. Arguments not starting with "-" or "/" are silently skipped.
                     if (ignoreCase)
-                        parameters.Add(Arg.Substring(1, 1).ToLower()[0], Arg.Substring(2));
+                        parameters[Arg.Substring(1, 1).ToLower()[0]] = Arg.Substring(2);
                     else
-                        parameters.Add(Arg.Substring(1, 1)[0], Arg.Substring(2));
+                        parameters[Arg.Substring(1, 1)[0]] = Arg.Substring(2);
                 }
         }
 

@@ -45,14 +45,15 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
                     case TypeCode.String:
                         res = "'" + variable.Value.ToString().Replace("'", "''") + "'";
                         break;
+                    // Numbers are written with a point, whatever the machine's culture.
                     case TypeCode.Decimal:
-                        res = variable.Value.ToString();
+                        res = Convert.ToString(variable.Value, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case TypeCode.Double:
-                        res = variable.Value.ToString();
+                        res = Convert.ToString(variable.Value, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case TypeCode.Single:
-                        res = variable.Value.ToString();
+                        res = Convert.ToString(variable.Value, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case TypeCode.DateTime:
                         {
@@ -130,7 +131,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
                         return DataType.DT_WSTR;
 
                     case "System.Byte":
-                        return DataType.DT_I1;
+                        return DataType.DT_UI1;
 
                     case "System.DateTime":
                         return DataType.DT_DBTIMESTAMP;
@@ -340,12 +341,17 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
             
             public string CreateSQLCommand(string SQL, string parameterMapping)
             {
+                // SQL before this index is done: a '?' inside a value put in is not a parameter.
+                int done = 0;
                 foreach (string map in parameterMapping.Split(';'))
                 {
                     if (map != "")
                     {
                         Variable variable = GetVariable(map.Substring(map.IndexOf('{'), map.IndexOf('}') - map.IndexOf('{') + 1));
-                        SQL = this.ReplaceFirst(SQL, paramChar.ToString(), GetParameterValueString(variable));
+                        string value = GetParameterValueString(variable);
+                        int pos = SQL.IndexOf(paramChar, done);
+                        SQL = SQL.Substring(0, done) + this.ReplaceFirst(SQL.Substring(done), paramChar.ToString(), value);
+                        done = pos < 0 ? done : pos + value.Length;
                     }
                 }
 

@@ -151,6 +151,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative {
                 //Create the command with values for the parameters from the variables
                 executableSQLCommand = readerData.CreateSQLCommand(ComponentMetaData.CustomPropertyCollection["SqlCommand"].Value.ToString(),
                     ComponentMetaData.CustomPropertyCollection["ParameterMapping"].Value.ToString());
+                variables.Unlock();
             } else {
                 executableSQLCommand = ComponentMetaData.CustomPropertyCollection["SqlCommand"].Value.ToString();
             }
@@ -271,7 +272,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative {
                                 // after a failure. Every other failed column is written as NULL.
                                 pipelineBuffer.SetDateTime(columnInfo.BufferColumnIndex, minValidDate);
                             } else {
-                                //No conversion to make, so set NULL
+                                //No conversion to make, so set NULL and say so
+                                ComponentMetaData.FireWarning(0, "MELMETIX Data Reader for NAV Native", "Value in column " + reader.GetName(index) + " could not be read and was set to NULL", "", 0);
                                 pipelineBuffer.SetNull(columnInfo.BufferColumnIndex);
                             }
                         }
@@ -281,6 +283,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative {
             // Downstream components wait for this call, so it must run even when no rows were
             // added.
             pipelineBuffer.SetEndOfRowset();
+            reader.Close();
             con.Close();
         }
 
@@ -304,9 +307,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative {
 
             foreach (IDTSOutputColumn100 column in ComponentMetaData.OutputCollection[0].OutputColumnCollection) {
                 if (column.Name == ColumnName) {
-                    // This index is the column's position in OutputColumnCollection, counted by
-                    // the loop. It is not the buffer index that PreExecute looks up by lineage ID.
-                    returnValue.BufferColumnIndex = index;
+                    // The loop counts the column's position in OutputColumnCollection; its buffer
+                    // index is the one PreExecute looked up by lineage ID.
+                    returnValue.BufferColumnIndex = ((ColumnInfo)columnInformation[index]).BufferColumnIndex;
                     returnValue.ColumnName = column.Name;
                     foundColumn = true;
                     break;
@@ -337,6 +340,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative {
                 //Create the command with values for the parameters from the variables
                 executableSQLCommand = readerData.CreateSQLCommand(ComponentMetaData.CustomPropertyCollection["SqlCommand"].Value.ToString(),
                     ComponentMetaData.CustomPropertyCollection["ParameterMapping"].Value.ToString());
+                variables.Unlock();
             } else {
                 // Without mapped variables an empty DataReaderData is used, so the columns come
                 // from the raw SqlCommand.
@@ -374,6 +378,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative {
             // An empty mapping is always valid here.
             if (ComponentMetaData.CustomPropertyCollection["ParameterMapping"].Value.ToString() != "" && variables == null) {
                 returnStatus = DTSValidationStatus.VS_ISBROKEN;
+            }
+            if (variables != null) {
+                variables.Unlock();
             }
 
             return returnStatus;

@@ -47,17 +47,18 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
         public bool Edit(IWin32Window parentWindow, Variables vars, Connections cons)
         {
             // md comes from Initialize, so Initialize must run before Edit.
-            SQLEditorUIForm form = new SQLEditorUIForm(cons, vars, md);
-
-            // Returns true only when the form closed with OK, after validation passed and the
-            // properties were written. Cancel or closing the window returns false.
-            if (form.ShowDialog(parentWindow) == System.Windows.Forms.DialogResult.OK)
+            using (SQLEditorUIForm form = new SQLEditorUIForm(cons, vars, md))
             {
-                return true;
-            }
-            else
-            {
-                return false;
+                // Returns true only when the form closed with OK, after validation passed and the
+                // properties were written. Cancel or closing the window returns false.
+                if (form.ShowDialog(parentWindow) == System.Windows.Forms.DialogResult.OK)
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
             }
         }
         #endregion

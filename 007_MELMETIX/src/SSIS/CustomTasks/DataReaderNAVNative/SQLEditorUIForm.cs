@@ -211,6 +211,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
 
                             PreviewCounter += 1;
                         }
+                        dr.Close();
 
                         this.Cursor = Cursors.Default;
 
@@ -218,7 +219,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
                     else if (queryType == SQLQueryType.Validate)
                     {
                         //Used to validate query
-                        cmd.ExecuteReader(System.Data.CommandBehavior.SchemaOnly);
+                        cmd.ExecuteReader(System.Data.CommandBehavior.SchemaOnly).Close();
                     }
                     else
                     {
@@ -234,6 +235,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
                 }
                 finally
                 {
+                    cmd.Dispose();
                     cxn.ReleaseConnection((System.Object)conn);
                 }
             }
@@ -274,6 +276,12 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
             if (!error.isError)
             {
                 error = RunQuery(CreateSQLCommand(TextBoxSqlCommand.Text), SQLQueryType.Reinitialize);
+                // Output columns that could not be rebuilt keep the dialog open.
+                if (error.isError)
+                {
+                    DialogResult = System.Windows.Forms.DialogResult.None;
+                    MessageBox.Show(error.errorText);
+                }
             }
 
         }
@@ -372,12 +380,17 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
 
             Variable thisVar = null;
             int i = 0;
+            // SQL before this index is done: a '?' inside a value put in is not a parameter.
+            int done = 0;
             for (i = 0; i < counter; i++)
             {
                 DataGridViewComboBoxCell cell = (DataGridViewComboBoxCell)grdParameters.Rows[i].Cells[1];
                 thisVar = readerData.GetVariable(cell.Value.ToString());
 
-                SQL = (readerData.ReplaceFirst(SQL, paramChar.ToString(), readerData.GetParameterValueString(thisVar)));
+                string value = readerData.GetParameterValueString(thisVar);
+                int pos = SQL.IndexOf(paramChar, done);
+                SQL = SQL.Substring(0, done) + (readerData.ReplaceFirst(SQL.Substring(done), paramChar.ToString(), value));
+                done = pos < 0 ? done : pos + value.Length;
             }
 
             return SQL;
