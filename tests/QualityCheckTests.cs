@@ -62,6 +62,36 @@ namespace MELMETIX.Tests
 		}
 
 		[Fact]
+		public void AnEmptyTablesBitAndRowversionColumnsGetTheirDefaults()
+		{
+			StringWriter output = new StringWriter();
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("qualitycheck.xml", output, out sqlServer);
+			using (System.Data.SqlClient.SqlConnection connection = new System.Data.SqlClient.SqlConnection(package.Connections["Warehouse"].ConnectionString))
+			{
+				connection.Open();
+				new System.Data.SqlClient.SqlCommand("create table \"Flags\" (\"ID\" int NULL, \"Active\" bit NULL, \"Version\" timestamp)", connection).ExecuteNonQuery();
+			}
+			Assert.True(package.Run());
+			Assert.Contains("insert into \"Flags\" (\"ID\",\"Active\",\"Version\")\nvalues (-1,DEFAULT,DEFAULT)", output.ToString());
+		}
+
+		[Fact]
+		public void EditorOpensWithItsSavedTablesWhenTheDatabaseCannotBeReached()
+		{
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("qualitycheck.xml", new StringWriter(), out sqlServer);
+			sqlServer.Stop();
+			package.Connections["Warehouse"].ConnectionString += ";Connect Timeout=1";
+			QualityCheckUI ui = new QualityCheckUI();
+			ui.Initialize(new TaskHost(package.CreateTask(package.Find("QualityCheck"))), new ServiceProvider(package));
+			Form form = null;
+			Assert.Single(Ui.Answer(() => form = (Form)ui.GetView()));
+			using (form)
+				Assert.Equal(new[] { "Customer", "Orders" }, Ui.Get<TreeView>(form, "treTables").Nodes.Cast<TreeNode>().Select(n => n.Text));
+		}
+
+		[Fact]
 		public void CopyPointsTheEmptyValueAndUpdateColumnsAtItsOwnValues()
 		{
 			QualityCheckData data = new QualityCheckTask().Data;

@@ -285,35 +285,40 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck
                 // Zero means no timeout, so long updates on large tables are not cut off.
                 Command.CommandTimeout = 0;
 
-                if (!ReferentialOnly)
-                    for (int i = 0; i < UpdateColumns.Count; i++)
+                try
+                {
+                    if (!ReferentialOnly)
+                        for (int i = 0; i < UpdateColumns.Count; i++)
+                        {
+                            // Parameters are cleared before each statement because each call to Sql
+                            // adds its own parameter to the shared command.
+                            Command.Parameters.Clear();
+                            Command.CommandText = UpdateColumns[i].Sql(Name, Command, "Param" + i.ToString());
+                            int RowCount = Command.ExecuteNonQuery();
+                            if (RowCount > 0)
+                                componentEvents.FireProgress(string.Format("{0} rows updated for column \"{1}\"", RowCount.ToString(), UpdateColumns[i].Name), 0, 0, 0, Name, ref fireAgain);
+                            else
+                                componentEvents.FireProgress(string.Format("No updates for column \"{0}\"", UpdateColumns[i].Name), 0, 0, 0, Name, ref fireAgain); 
+
+                        }
+
+                    Command.Parameters.Clear();
+                    Command.CommandText = ReferentialSql(Command);
+                    if (Command.CommandText != "")
                     {
-                        // Parameters are cleared before each statement because each call to Sql
-                        // adds its own parameter to the shared command.
-                        Command.Parameters.Clear();
-                        Command.CommandText = UpdateColumns[i].Sql(Name, Command, "Param" + i.ToString());
                         int RowCount = Command.ExecuteNonQuery();
                         if (RowCount > 0)
-                            componentEvents.FireProgress(string.Format("{0} rows updated for column \"{1}\"", RowCount.ToString(), UpdateColumns[i].Name), 0, 0, 0, Name, ref fireAgain);
+                            componentEvents.FireProgress(string.Format("{0} rows inserted", RowCount.ToString()), 0, 0, 0, Name, ref fireAgain);
                         else
-                            componentEvents.FireProgress(string.Format("No updates for column \"{0}\"", UpdateColumns[i].Name), 0, 0, 0, Name, ref fireAgain); 
-
+                            componentEvents.FireProgress("No rows inserted", 0, 0, 0, Name, ref fireAgain); 
                     }
-
-                Command.Parameters.Clear();
-                Command.CommandText = ReferentialSql(Command);
-                if (Command.CommandText != "")
-                {
-                    int RowCount = Command.ExecuteNonQuery();
-                    if (RowCount > 0)
-                        componentEvents.FireProgress(string.Format("{0} rows inserted", RowCount.ToString()), 0, 0, 0, Name, ref fireAgain);
-                    else
-                        componentEvents.FireProgress("No rows inserted", 0, 0, 0, Name, ref fireAgain); 
                 }
-
-                // The connection is released only on success; an exception from ExecuteNonQuery
-                // skips this line.
-                Data.ConnectionManager.ReleaseConnection(ImportConnection);
+                finally
+                {
+                    // Released whether or not a statement failed.
+                    Command.Dispose();
+                    Data.ConnectionManager.ReleaseConnection(ImportConnection);
+                }
             }
         }
     }

@@ -169,8 +169,8 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
       result += ")\n";
       // build the value list
       result += "values (";
-      // A column whose type is in none of the lists below adds no value, but its name is already
-      // in the field list, so the counts then differ.
+      // A column whose type is in none of the lists below gets DEFAULT: its default, NULL, or for
+      // a rowversion (timestamp) its next value.
       for (int index = 0; index < columns.Count; index++) {
         if (index > 0) {
           result += ",";
@@ -222,10 +222,11 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
           }
         } else if (
           (columns[index].DataType == "datetime") ||
-          (columns[index].DataType == "smalldatetime") ||
-          (columns[index].DataType == "timestamp")) {
+          (columns[index].DataType == "smalldatetime")) {
           // Style 112 reads yyyymmdd; the default date of 1970-01-01 becomes '19700101'.
           result += string.Format("Convert(datetime, '{0}', 112)", EmptyValue.DateValue.Year.ToString().PadLeft(4, '0') + EmptyValue.DateValue.Month.ToString().PadLeft(2, '0') + EmptyValue.DateValue.Day.ToString().PadLeft(2, '0'));
+        } else {
+          result += "DEFAULT";
         }
       }
       result += ")\n";
@@ -244,29 +245,33 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
         componentEvents.FireProgress("Initializing", 0, 0, 0, "Empty Check", ref cancel);
         if (ConnectionManager != null) {
           SqlConnection connection = (SqlConnection)ConnectionManager.AcquireConnection(null);
-          foreach (DataRow row in connection.GetSchema("Tables").Rows) {
-            bool skip = false;
-            foreach (string exclude in EmptyExcludeTables) {
-              if (string.Compare(exclude, row["TABLE_NAME"].ToString(), true) == 0) {
-                skip = true;
-                break;
+          try {
+            foreach (DataRow row in connection.GetSchema("Tables").Rows) {
+              // Views are listed too, but only tables get a placeholder row.
+              bool skip = row["TABLE_TYPE"].ToString() != "BASE TABLE";
+              foreach (string exclude in EmptyExcludeTables) {
+                if (string.Compare(exclude, row["TABLE_NAME"].ToString(), true) == 0) {
+                  skip = true;
+                  break;
+                }
+              }
+              if (!skip) {
+                SqlCommand Command = new SqlCommand();
+                Command.Connection = connection;
+                Command.CommandTimeout = 0;
+                Command.CommandText = EmptyTableSql(row["TABLE_NAME"].ToString(), Command);
+                // The guarded insert affects one row only when the table was empty; any other count
+                // is reported as no change.
+                if (Command.ExecuteNonQuery() == 1) {
+                  componentEvents.FireProgress(string.Format("Row inserted in table \"{0}\"", row["TABLE_NAME"].ToString()), 0, 0, 0, "Empty Check", ref cancel);
+                } else {
+                  componentEvents.FireProgress(string.Format("No changes for table \"{0}\"", row["TABLE_NAME"].ToString()), 0, 0, 0, "Empty Check", ref cancel);
+                }
               }
             }
-            if (!skip) {
-              SqlCommand Command = new SqlCommand();
-              Command.Connection = connection;
-              Command.CommandTimeout = 0;
-              Command.CommandText = EmptyTableSql(row["TABLE_NAME"].ToString(), Command);
-              // The guarded insert affects one row only when the table was empty; any other count
-              // is reported as no change.
-              if (Command.ExecuteNonQuery() == 1) {
-                componentEvents.FireProgress(string.Format("Row inserted in table \"{0}\"", row["TABLE_NAME"].ToString()), 0, 0, 0, "Empty Check", ref cancel);
-              } else {
-                componentEvents.FireProgress(string.Format("No changes for table \"{0}\"", row["TABLE_NAME"].ToString()), 0, 0, 0, "Empty Check", ref cancel);
-              }
-            }
+          } finally {
+            ConnectionManager.ReleaseConnection(connection);
           }
-          ConnectionManager.ReleaseConnection(connection);
           componentEvents.FireProgress("Done", 0, 0, 0, "Empty Check", ref cancel);
         }
       }
@@ -282,7 +287,7 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck {
         if (this.EmptyTablesCheck && (EmptyValue != null) && (ConnectionManager != null)) {
           SqlConnection connection = (SqlConnection)ConnectionManager.AcquireConnection(null);
           foreach (DataRow row in connection.GetSchema("Tables").Rows) {
-            bool skip = false;
+            bool skip = row["TABLE_TYPE"].ToString() != "BASE TABLE";
             foreach (string exclude in EmptyExcludeTables) {
               if (string.Compare(exclude, row["TABLE_NAME"].ToString(), true) == 0) {
                 skip = true;

@@ -52,7 +52,8 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck
           }
         }
 
-        invalidRefs = CleanTableData(data);
+        // Saved tables are checked against the database only over a valid connection.
+        invalidRefs = validConnection ? CleanTableData(data) : new List<string>();
 
         if (invalidRefs.Count > 0)
         {
@@ -192,6 +193,7 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck
     protected void UpdateEmptyExcludeList()
     {
       Cursor.Current = Cursors.WaitCursor;
+      SqlConnection connection = null;
 
       try
       {
@@ -199,7 +201,7 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck
 
         if (validConnection)
         {
-          SqlConnection connection = (SqlConnection)this.data.ConnectionManager.AcquireConnection(null);
+          connection = (SqlConnection)this.data.ConnectionManager.AcquireConnection(null);
 
           foreach (DataRow row in connection.GetSchema("Tables").Rows)
           {
@@ -217,12 +219,14 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck
 
             this.lstExclude.Items.Add(row["TABLE_NAME"].ToString(), excluded);
           }
-
-          this.data.ConnectionManager.ReleaseConnection(connection);
         }
       }
       finally
       {
+        if (connection != null)
+        {
+          this.data.ConnectionManager.ReleaseConnection(connection);
+        }
         Cursor.Current = Cursors.Default;
       }
     }
@@ -845,6 +849,8 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheck
     {
       if (e.Control is ComboBox)
       {
+        // The grid reuses its editing control, so the handler is attached once.
+        ((ComboBox)e.Control).SelectedIndexChanged -= new System.EventHandler(KeyPairsComboBoxSelectedIndexChanged);
         ((ComboBox)e.Control).SelectedIndexChanged += new System.EventHandler(KeyPairsComboBoxSelectedIndexChanged);
       }
     }
