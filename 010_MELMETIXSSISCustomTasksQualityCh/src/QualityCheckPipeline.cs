@@ -640,8 +640,17 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheckPipeline
                     returnValue = false;
                     break;
                 case MainType.IntegerType:
-                    int intValue;
-                    returnValue = int.TryParse(value, out intValue);
+                    // The value must convert to the column's own integer type, as ProcessInput
+                    // converts it: an unsigned column takes no -1, a 16-bit one nothing beyond
+                    // its range.
+                    try
+                    {
+                        Convert.ChangeType(value, dataType == DataType.DT_I2 ? typeof(short) : dataType == DataType.DT_UI2 ? typeof(ushort) : dataType == DataType.DT_UI4 ? typeof(uint) : dataType == DataType.DT_I8 ? typeof(long) : dataType == DataType.DT_UI8 ? typeof(ulong) : typeof(int));
+                    }
+                    catch (Exception)
+                    {
+                        returnValue = false;
+                    }
                     break;
                 case MainType.FloatType:
                     double doubleValue;
@@ -708,9 +717,9 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheckPipeline
             {
                 case MainType.FloatType:
                     double doubleValue;
-                    // Only thousands separators and a decimal point are allowed, with no leading
-                    // sign. A stored "-1" fails to parse and is returned as stored.
-                    if (double.TryParse(value, NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out doubleValue))
+                    // Any invariant number is read, a leading sign included, so a stored "-1.5"
+                    // is shown in the local form.
+                    if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleValue))
                     {
                         // This formats in the current culture so the editor shows local decimal
                         // separators.

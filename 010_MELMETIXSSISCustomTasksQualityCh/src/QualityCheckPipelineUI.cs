@@ -36,8 +36,11 @@ namespace MELMETIX.SSIS.CustomTasks.QualityCheckPipeline
                 return false;
             }
 
-            QualityCheckPipelineUIForm form = new QualityCheckPipelineUIForm(vars, md);
-            DialogResult result = form.ShowDialog(parentWindow);
+            DialogResult result;
+            using (QualityCheckPipelineUIForm form = new QualityCheckPipelineUIForm(vars, md))
+            {
+                result = form.ShowDialog(parentWindow);
+            }
             if (result == DialogResult.OK)
                 return true;
             else
