@@ -55,6 +55,22 @@ namespace MELMETIX.Tests
 			Assert.Contains("Fabrikam  | NULL   | 980     | 2020-07-15 00:00:00 | False", table);
 			Assert.Contains("Tailspin  | Oslo   | 310.25  | NULL                | NULL", table);
 			Assert.Contains("(4 rows)", table);
+			Assert.Equal(new object[] { "Contoso", "Berlin", 1250.5, new System.DateTime(2019, 3, 1), true }, Samples.PrimeReversed(new DataFlow(package, (XmlElement)package.Find("Excel").ParentNode))[0]);
+		}
+
+		[Fact]
+		public void ADecimalSheetColumnGetsAValidNumericPrecision()
+		{
+			SqlServerStandIn sqlServer;
+			Package package = Samples.Load("excel.xml", new StringWriter(), out sqlServer);
+			DataFlow flow = new DataFlow(package, (XmlElement)package.Find("Excel").ParentNode);
+			System.Data.DataTable sheet = new System.Data.DataTable();
+			sheet.Columns.Add("Price", typeof(decimal));
+			IDTSOutput100 output = flow.Components[0].ComponentMetaData.OutputCollection[0];
+			object data = System.Activator.CreateInstance(typeof(ExcelReader).Assembly.GetType("MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader.SimpleExcelReaderData"), true);
+			data.GetType().GetMethod("CreateColumnsFromDataTable2").Invoke(data, new object[] { output, sheet });
+			IDTSOutputColumn100 price = output.OutputColumnCollection["Price"];
+			Assert.Equal("DT_NUMERIC 38 6", price.DataType + " " + price.Precision + " " + price.Scale);
 		}
 
 		[Fact]

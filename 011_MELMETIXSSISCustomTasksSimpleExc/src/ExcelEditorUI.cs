@@ -35,15 +35,17 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
     /// </summary>
     public bool Edit(IWin32Window parentWindow, Variables vars, Connections cons)
     {
-      ExcelEditorUIForm form = new ExcelEditorUIForm(md);
-      if (form.ShowDialog(parentWindow) == DialogResult.OK)
+      using (ExcelEditorUIForm form = new ExcelEditorUIForm(md))
       {
+        if (form.ShowDialog(parentWindow) == DialogResult.OK)
+        {
 
-        return true;
-      }
-      else
-      {
-        return false;
+          return true;
+        }
+        else
+        {
+          return false;
+        }
       }
     }
 

@@ -150,14 +150,20 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
         /// </summary>
         private void button1_Click(object sender, EventArgs e)
         {
-            OpenFileDialog choofdlog = new OpenFileDialog();
-            choofdlog.Filter = "Microsoft Office Excel File |*.xls;*.xlsx";  
-            choofdlog.InitialDirectory = "C:\\";
-            if (choofdlog.ShowDialog() == DialogResult.OK)
+            using (OpenFileDialog choofdlog = new OpenFileDialog())
             {
-                this.fileTextBox.Text = choofdlog.FileName;
-                this.sheetComboBox.Items.Clear();
-                this.LoadSheets();
+                choofdlog.Filter = "Microsoft Office Excel File |*.xls;*.xlsx";  
+                choofdlog.InitialDirectory = "C:\\";
+                if (choofdlog.ShowDialog() == DialogResult.OK)
+                {
+                    this.fileTextBox.Text = choofdlog.FileName;
+                    this.sheetComboBox.Items.Clear();
+                    ErrorObject eo = this.LoadSheets();
+                    if (eo.isError)
+                    {
+                        MessageBox.Show(eo.errorText);
+                    }
+                }
             }
         }
         /// <summary>

@@ -825,7 +825,7 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
           returnType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_WSTR; //default to unicode string
           break;
         case "System.Byte":
-          returnType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I1;
+          returnType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_UI1;
           break;
         case "System.DateTime":
           returnType = Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_DBTIMESTAMP; ;
@@ -937,8 +937,10 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
 					case DataType.DT_DECIMAL:
 						length = 0;
 						cp = 0;
-						// precision and scale start at 0 here, so these caps never take effect for
-						// numeric columns.
+						// A DataTable column carries no precision or scale, so a numeric column gets
+						// the widest the caps below allow.
+						precision = 38;
+						scale = 6;
 						if (precision > 38)
 						{
 							precision = 38;
@@ -1155,8 +1157,7 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
           colInfo = new ColumnInfo[reader.FieldCount];
           for (int i = 0; i < reader.FieldCount; i++)
           {
-            // The index used is the column's position in the output column collection, not the
-            // index found in PreExecute; the two agree only if the buffer keeps that same order.
+            // The index used is the buffer index found by lineage ID in PreExecute.
             ColumnInfo info = this.FindOutputColumnIndex(reader.GetName(i));
             colInfo[i] = info;
           }
@@ -1202,7 +1203,7 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
             catch
             {
               // Any date value that fails to write also falls back to the minimum date; any other
-              // type that fails becomes null.
+              // type that fails becomes null, with a warning.
               if (reader.GetFieldType(i) == System.Type.GetType("System.DateTime"))
               {
                 base.ComponentMetaData.FireWarning(0, "MELMETIX Simple Data Reader for Excel", "1: Date value out of range in column " + reader.GetName(i) + " was converted to " + minDate.ToString(), "", 0);
@@ -1210,6 +1211,7 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
               }
               else
               {
+                base.ComponentMetaData.FireWarning(0, "MELMETIX Simple Data Reader for Excel", "Value in column " + reader.GetName(i) + " could not be read and was set to NULL", "", 0);
                 pipelineBuffer.SetNull(columnIndex.BufferColumnIndex);
               }
             }
@@ -1223,8 +1225,8 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
 
 
     /// <summary>
-    /// Finds the output column with the given name and uses its position
-    /// in the output column collection as the buffer index
+    /// Finds the output column with the given name and gives its buffer
+    /// index, looked up in PreExecute
     /// </summary>
     /// <param name="ColumnName"></param>
     /// <returns></returns>
@@ -1234,13 +1236,13 @@ namespace MELMETIX.SSIS.CustomTasks.SimpleExcelDataReader
       ColumnInfo info;
       info = new ColumnInfo();      
       bool found = false;
-      // The position counts every output column in order, so the returned number is a collection
-      // position, not a lineage ID.
+      // The position counts every output column in order; PreExecute kept each one's buffer index
+      // at that position.
       foreach (IDTSOutputColumn100 column in base.ComponentMetaData.OutputCollection[0].OutputColumnCollection)
       {
         if (column.Name == ColumnName)
         {
-          info.BufferColumnIndex = num;
+          info.BufferColumnIndex = ((ColumnInfo)columnInformation[num]).BufferColumnIndex;
           info.ColumnName = column.Name;
           found = true;
           break;
