@@ -229,11 +229,13 @@ namespace MELMETIX.SSIS.CustomTasks.PeriodTable
             ComponentEvents.FireProgress("Initializing", 0, 0, 0, "Period Table", ref bFireAgain);
             SqlConnection Conn = null;
             SqlCommand Cmd = null;
+            object acquired = null;
 
             // Acquire connection
             try
             {
-                Conn = (SqlConnection)ConnectionManager.AcquireConnection(null);
+                acquired = ConnectionManager.AcquireConnection(null);
+                Conn = (SqlConnection)acquired;
             }
             catch
             {
@@ -477,8 +479,16 @@ namespace MELMETIX.SSIS.CustomTasks.PeriodTable
                     sw.Close();
 
                     // Execute
-                    Cmd.CommandText = GetBulkInsertStatement(Cmd, stringData);
-                    Cmd.ExecuteNonQuery();
+                    try
+                    {
+                        Cmd.CommandText = GetBulkInsertStatement(Cmd, stringData);
+                        Cmd.ExecuteNonQuery();
+                    }
+                    catch (Exception ex)
+                    {
+                        ComponentEvents.FireError(-1, "Period Table", "Error inserting into " + PeriodTableName + ": " + ex.Message, null, 0);
+                        bContinue = false;
+                    }
                 }
 
                 // Progress report
@@ -506,8 +516,12 @@ namespace MELMETIX.SSIS.CustomTasks.PeriodTable
 
             } while (false);
 
-            // Cleanup
-            ConnectionManager.ReleaseConnection(Conn);
+            // Cleanup: what was acquired is released; an id that matches no connection manager has
+            // already been reported above.
+            if (ConnectionManager != null)
+            {
+                ConnectionManager.ReleaseConnection(acquired);
+            }
             return bContinue;
         }
 
