@@ -75,14 +75,16 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
         }
 
 
-        // Replaces first occurance of oldValue with newValue
-        public string ReplaceFirst(string input, string oldValue, string newValue)
+        // Replaces first occurance of oldValue at or after start with newValue; start then points
+        // past newValue, so an oldValue inside newValue is not replaced by the next call
+        public string ReplaceFirst(string input, string oldValue, string newValue, ref int start)
         {
-            int pos = input.IndexOf(oldValue);
+            int pos = input.IndexOf(oldValue, start);
             if (pos < 0)
             {
                 return input;
             }
+            start = pos + newValue.Length;
             StringBuilder sb = new StringBuilder(input.Length - oldValue.Length + newValue.Length);
             sb.Append(input.Substring(0, pos));
             sb.Append(newValue);
@@ -341,17 +343,13 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
             
             public string CreateSQLCommand(string SQL, string parameterMapping)
             {
-                // SQL before this index is done: a '?' inside a value put in is not a parameter.
                 int done = 0;
                 foreach (string map in parameterMapping.Split(';'))
                 {
                     if (map != "")
                     {
                         Variable variable = GetVariable(map.Substring(map.IndexOf('{'), map.IndexOf('}') - map.IndexOf('{') + 1));
-                        string value = GetParameterValueString(variable);
-                        int pos = SQL.IndexOf(paramChar, done);
-                        SQL = SQL.Substring(0, done) + this.ReplaceFirst(SQL.Substring(done), paramChar.ToString(), value);
-                        done = pos < 0 ? done : pos + value.Length;
+                        SQL = this.ReplaceFirst(SQL, paramChar.ToString(), GetParameterValueString(variable), ref done);
                     }
                 }
 

@@ -380,17 +380,13 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderNAVNative
 
             Variable thisVar = null;
             int i = 0;
-            // SQL before this index is done: a '?' inside a value put in is not a parameter.
             int done = 0;
             for (i = 0; i < counter; i++)
             {
                 DataGridViewComboBoxCell cell = (DataGridViewComboBoxCell)grdParameters.Rows[i].Cells[1];
                 thisVar = readerData.GetVariable(cell.Value.ToString());
 
-                string value = readerData.GetParameterValueString(thisVar);
-                int pos = SQL.IndexOf(paramChar, done);
-                SQL = SQL.Substring(0, done) + (readerData.ReplaceFirst(SQL.Substring(done), paramChar.ToString(), value));
-                done = pos < 0 ? done : pos + value.Length;
+                SQL = (readerData.ReplaceFirst(SQL, paramChar.ToString(), readerData.GetParameterValueString(thisVar), ref done));
             }
 
             return SQL;
