@@ -85,16 +85,7 @@ namespace MELMETIX.Tests
 			IDTSComponentMetaData100 md = flow.Components[0].ComponentMetaData;
 			md.CustomPropertyCollection["SqlCommand"].Value = "select \"No_\" from \"CRONUS$Customer\" where \"Balance\" > ?";
 			md.CustomPropertyCollection["ParameterMapping"].Value = "\"Parameter0\",{B};";
-			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-			try
-			{
-				Assert.True(flow.Run());
-			}
-			finally
-			{
-				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-			}
+			Assert.True(Samples.RunInCulture(flow, "de-DE"));
 			Assert.Equal(new[] { "10000", "20000" }, flow.Result.Rows.Select(r => (string)r[0]));
 			object data = System.Activator.CreateInstance(typeof(NAVReader).Assembly.GetType("MELMETIX.SSIS.CustomTasks.DataReaderNAVNative.DataReaderData"));
 			Assert.Equal(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_UI1, data.GetType().GetMethod("DataRecordTypeToBufferType").Invoke(data, new object[] { typeof(byte) }));

@@ -81,16 +81,7 @@ namespace MELMETIX.Tests
 			DataFlow flow = Flow(new StringWriter());
 			IDTSComponentMetaData100 md = flow.Components[1].ComponentMetaData;
 			md.CustomPropertyCollection["ColumnData"].Value = Rules(md).Replace("replacevalue=\"-1\"", "replacevalue=\"-1.5\"");
-			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-			try
-			{
-				Assert.True(flow.Run());
-			}
-			finally
-			{
-				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-			}
+			Assert.True(Samples.RunInCulture(flow, "de-DE"));
 			Assert.Equal(-1.5, flow.Result.Rows.Single(r => (string)r[0] == "Northwind")[2]);
 			Assert.False(DataTypeHandler.ValidValue(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_UI4, "-1"));
 			Assert.False(DataTypeHandler.ValidValue(Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_I2, "40000"));

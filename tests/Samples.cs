@@ -61,6 +61,21 @@ namespace MELMETIX.Tests
 			return buffer.Rows.Select(r => r.Reverse().ToArray()).ToList();
 		}
 
+		/// <summary>Runs a data flow under the culture NAME, as on a machine set up for it; true when it succeeded.</summary>
+		public static bool RunInCulture(DataFlow flow, string name)
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+			try
+			{
+				return flow.Run();
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
 		/// <summary>The data flow of a sample's component NAME as newly added: without its saved metadata, so the host calls ProvideComponentProperties.</summary>
 		public static DataFlow NewComponent(string sample, string name, out Package package)
 		{
